@@ -34,6 +34,13 @@ namespace Dalvelix
 		{
 			return null;
 		}
+		public object Extender
+		{
+			get
+			{
+				return null;
+			}
+		}
 		public string __id
 		{
 			get
@@ -630,7 +637,7 @@ namespace Dalvelix
 					}
 					else if (value == "NetscapeNavigator4.0")
 					{
-						res = VSLangProj.prjTargetSchema.prjTargetSchemaNav4;
+						res = VSLangProj.prjTargetSchema.prjTargetSchemaNav40;
 					}
 					return res;
 				}

@@ -93,7 +93,7 @@ namespace Dalvelix
                     config.IntermediateDirectory = cfg.directories.intermediateDir;
                     config.OutputDirectory       = cfg.directories.outputDir;
 					config.ConfigurationType     = cfg.projectType;
-					config.ManagedExtensions     = cfg.useManagedExtensions;
+					config.ManagedExtensions     = cfg.useManagedExtensions ? compileAsManagedOptions.managedAssembly : compileAsManagedOptions.managedNotSet;
 
 					PlatformSection platform     = cfg.platform(configName);
 					if(platform != null)
@@ -115,15 +115,11 @@ namespace Dalvelix
 							compiler.Detect64BitPortabilityProblems = compSec.general.portability64;
 							compiler.WarnAsError			      = compSec.general.warnAsError;
 							compiler.Optimization				  = compSec.optimization.optimization;
-							compiler.GlobalOptimizations		  = compSec.optimization.globalOptimizations;
 							compiler.InlineFunctionExpansion  	  = compSec.optimization.inlineFunctionExpansion;
 							compiler.EnableIntrinsicFunctions	  = compSec.optimization.enableIntrinsicFunctions;
-							compiler.ImproveFloatingPointConsistency 	= compSec.optimization.improveFloatingPointConsistency;
 							compiler.FavorSizeOrSpeed 					= compSec.optimization.favorSizeOrSpeed;
 							compiler.OmitFramePointers 					= compSec.optimization.omitFramePointers;
 							compiler.EnableFiberSafeOptimizations 		= compSec.optimization.enableFiberOptimization;
-							compiler.OptimizeForProcessor 				= compSec.optimization.optimizeForProcessor;
-							compiler.OptimizeForWindowsApplication = compSec.optimization.optimizeForWindows;
 							compiler.PreprocessorDefinitions				= compSec.preprocessor.preprocessorDefinitions;
 							compiler.IgnoreStandardIncludePath 			= compSec.preprocessor.ignoreStandardIncludePath;
 							compiler.GeneratePreprocessedFile 			= compSec.preprocessor.generatePreprocessedFile;
@@ -131,7 +127,7 @@ namespace Dalvelix
 
 							compiler.StringPooling						= compSec.codeGeneration.stringPooling;
 							compiler.MinimalRebuild						= compSec.codeGeneration.minimalRebuild;
-							compiler.ExceptionHandling					= compSec.codeGeneration.exceptionHandling;
+							compiler.ExceptionHandling					= compSec.codeGeneration.exceptionHandling ? cppExceptionHandling.cppExceptionHandlingYes : cppExceptionHandling.cppExceptionHandlingNo;
 							compiler.SmallerTypeCheck						= compSec.codeGeneration.smallerTypeCheck;
 							compiler.BasicRuntimeChecks					= compSec.codeGeneration.basicRuntimeChecks;
 							compiler.RuntimeLibrary						= compSec.codeGeneration.runtimeLibrary;
@@ -197,7 +193,6 @@ namespace Dalvelix
 							linker.GenerateMapFile								= linkSec.debug.mapFile;
 							linker.MapFileName									= linkSec.debug.mapFileName;
 							linker.MapExports									= linkSec.debug.mapExports;
-							linker.MapLines										= linkSec.debug.mapLines;
 							linker.AssemblyDebug								    = linkSec.debug.debugAssembly;
 							linker.SubSystem										= linkSec.system.subsystem;
 							linker.HeapReserveSize								= linkSec.system.heapReserve;

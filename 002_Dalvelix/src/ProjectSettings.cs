@@ -424,7 +424,7 @@ namespace Dalvelix
 			foreach (string fullVarName in variablesInSettings)
 			{
 				path = new VariablePath(fullVarName);
-				val = m_storage.get_VariableValue(fullVarName) as string;
+				val = m_storage[fullVarName] as string;
 				config.addVariable(path, val);
 			}
 		}
@@ -456,13 +456,13 @@ namespace Dalvelix
 				// non-persisting entries are rewritten.
 				if (varStorage.get_VariableExists(name))
 				{
-					string oldVal = varStorage.get_VariableValue(name) as string;
+					string oldVal = varStorage[name] as string;
 					string newVal = val;
 
 					if (!oldVal.Equals(newVal) ||
 						!varStorage.get_VariablePersists(name))
 					{// Worth updating
-						varStorage.set_VariableValue(name, newVal);
+						varStorage[name] = newVal;
 						// Persistence must be set after the value, because the variable only
 						// exists once a value has been assigned.
 						varStorage.set_VariablePersists(name, true);
@@ -470,7 +470,7 @@ namespace Dalvelix
 				}
 				else
 				{ // Doesn't exists -> add it
-					varStorage.set_VariableValue(name, val);
+					varStorage[name] = val;
 					varStorage.set_VariablePersists(name, true);
 				}
 			}

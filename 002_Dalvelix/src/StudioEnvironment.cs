@@ -352,8 +352,8 @@ public class StudioEnvironment
     {
         get
         {
-            Microsoft.Office.Core.CommandBar codewindow =
-             ((Microsoft.Office.Core._CommandBars)m_env.CommandBars)["Code Window"];
+            Microsoft.VisualStudio.CommandBars.CommandBar codewindow =
+             ((Microsoft.VisualStudio.CommandBars._CommandBars)m_env.CommandBars)["Code Window"];
 			/**
 			  * I really am having trouble getting the ActiveWindow to match
 			  * the "Code Window" that Microsoft documentation says to look for.
@@ -413,11 +413,11 @@ public class StudioEnvironment
 	*
 	* On Failure, returns a null pointer
 	*/
-	public Microsoft.Office.Core.CommandBar getCommandBar(string cmdBarName)
+	public Microsoft.VisualStudio.CommandBars.CommandBar getCommandBar(string cmdBarName)
 	{
 		if (cmdBarName == null)
 			return null;
-		return ((Microsoft.Office.Core._CommandBars)
+		return ((Microsoft.VisualStudio.CommandBars._CommandBars)
 		appObject.CommandBars)[cmdBarName];
 	}
 

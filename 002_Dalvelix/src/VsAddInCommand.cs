@@ -96,8 +96,8 @@ namespace Dalvelix
 		public void addToCommandBar( string cmdBarName, string controlName )
 		{
 			// получить строку меню
-			Microsoft.Office.Core.CommandBar menuBar = (Microsoft.Office.Core.CommandBar)
-				((Microsoft.Office.Core._CommandBars) m_env.appObject.CommandBars) [ cmdBarName ];
+			Microsoft.VisualStudio.CommandBars.CommandBar menuBar = (Microsoft.VisualStudio.CommandBars.CommandBar)
+				((Microsoft.VisualStudio.CommandBars._CommandBars) m_env.appObject.CommandBars) [ cmdBarName ];
 			
 			if( menuBar == null ) 
 			{ 
@@ -111,7 +111,7 @@ namespace Dalvelix
 				// команда помещается в подменю с этим именем,
 				// которое в свою очередь находится в строке меню
 
-				Microsoft.Office.Core.CommandBarControl myMenu = null;
+				Microsoft.VisualStudio.CommandBars.CommandBarControl myMenu = null;
 				object tmp = true;
 				
 				// An exception from the Controls indexer is taken to mean the submenu is missing,
@@ -127,7 +127,7 @@ namespace Dalvelix
 					// ==> нужно создать его
 					
 					myMenu = menuBar.Controls.Add(
-						(int)Microsoft.Office.Core.MsoControlType.msoControlPopup,
+						(int)Microsoft.VisualStudio.CommandBars.MsoControlType.msoControlPopup,
 						System.Reflection.Missing.Value,
 						System.Reflection.Missing.Value,
 						1, // позиция в меню
@@ -137,7 +137,7 @@ namespace Dalvelix
 				}
 
 				// команда добавляется в подменю
-				Microsoft.Office.Core.CommandBarPopup par = (Microsoft.Office.Core.CommandBarPopup) myMenu;
+				Microsoft.VisualStudio.CommandBars.CommandBarPopup par = (Microsoft.VisualStudio.CommandBars.CommandBarPopup) myMenu;
 				// From here on the command goes into the submenu's own bar rather than the
 				// top-level menu.
 				menuBar = par.CommandBar;
@@ -149,17 +149,17 @@ namespace Dalvelix
 			// удалить элементы без заголовка
             clearControls( menuBar, "" );
 
-			Microsoft.Office.Core.CommandBarControl mc = (Microsoft.Office.Core.CommandBarControl)m_command.AddControl( 
+			Microsoft.VisualStudio.CommandBars.CommandBarControl mc = (Microsoft.VisualStudio.CommandBars.CommandBarControl)m_command.AddControl( 
 				menuBar, menuPosition );
 			mc.Enabled = true;
 			mc.Visible = true;
 		}
 
-		protected void clearControls( Microsoft.Office.Core.CommandBar cmdBar, string caption )
+		protected void clearControls( Microsoft.VisualStudio.CommandBars.CommandBar cmdBar, string caption )
 		{
 			// Controls are deleted while the collection is being enumerated, so some matching
 			// items may be skipped on one pass.
-			foreach( Microsoft.Office.Core.CommandBarControl cbc in cmdBar.Controls )
+			foreach( Microsoft.VisualStudio.CommandBars.CommandBarControl cbc in cmdBar.Controls )
 			{
 				if( cbc.Caption == caption )
 				{

@@ -323,7 +323,7 @@ namespace Dalvelix
 			
 			// Assumes HKLM\Software\Microsoft exists; OpenSubKey returns null for a missing key,
 			// so a missing Software key would throw on the second call.
-			MS.RegistryKey key = MS.Registry.LocalMachine.OpenSubKey("Software").OpenSubKey("Microsoft");
+			MS::RegistryKey key = MS::Registry.LocalMachine.OpenSubKey("Software").OpenSubKey("Microsoft");
 			
 			if (key != null)
 				key = key.OpenSubKey(".NETFramework");

@@ -151,13 +151,11 @@ namespace Dalvelix
                         return debugOption.debugEnabled;
                     if (str == DEBUG_INFO_EDIT_AND_CONTINUE)
                         return debugOption.debugEditAndContinue;
-                    if (str == DEBUG_INFO_LINE_ONLY)
-                        return debugOption.debugLineInfoOnly;
                     if (str == DEBUG_INFO_OLD_STYLE)
                         return debugOption.debugOldStyleInfo;
                     return debugOption.debugEditAndContinue;
                 }
-                // Each check is independent, and at most one matches. A value outside the five
+                // Each check is independent, and at most one matches. A value outside the four
                 // handled options writes nothing and leaves the previous stored text in place.
                 set
                 {
@@ -167,8 +165,6 @@ namespace Dalvelix
                         this[DEBUG_INFO] = DEBUG_INFO_ENABLED;
                     if (value == debugOption.debugEditAndContinue)
                         this[DEBUG_INFO] = DEBUG_INFO_EDIT_AND_CONTINUE;
-                    if (value == debugOption.debugLineInfoOnly)
-                        this[DEBUG_INFO] = DEBUG_INFO_LINE_ONLY;
                     if (value == debugOption.debugOldStyleInfo)
                         this[DEBUG_INFO] = DEBUG_INFO_OLD_STYLE;
                 }
@@ -390,38 +386,6 @@ namespace Dalvelix
                 get { return getBool(ENABLE_FIBER_OPT); }
                 set { setBool(ENABLE_FIBER_OPT, value); }
             }
-            /// <summary>
-            /// Unknown text reads as the blended processor setting, the same as the stored Blended
-            /// name.
-            /// </summary>
-            public ProcessorOptimizeOption optimizeForProcessor
-            {
-                get
-                {
-                    String str = this[OPT_FOR_PROCESSOR];
-                    if (str.Equals(BLENDED))
-                        return ProcessorOptimizeOption.procOptimizeBlended;
-                    if (str.Equals(PENTIUM))
-                        return ProcessorOptimizeOption.procOptimizePentium;
-                    if (str.Equals(PENTIUM_PRO))
-                        return ProcessorOptimizeOption.procOptimizePentiumProAndAbove;
-                    if (str.Equals(P4))
-                        return ProcessorOptimizeOption.procOptimizePentium4AndAbove;
-                    return ProcessorOptimizeOption.procOptimizeBlended;
-                }
-                // A processor value outside these four leaves the stored text unchanged.
-                set
-                {
-                    if (value == ProcessorOptimizeOption.procOptimizeBlended)
-                        this[OPT_FOR_PROCESSOR] = BLENDED;
-                    if (value == ProcessorOptimizeOption.procOptimizePentium)
-                        this[OPT_FOR_PROCESSOR] = PENTIUM;
-                    if (value == ProcessorOptimizeOption.procOptimizePentiumProAndAbove)
-                        this[OPT_FOR_PROCESSOR] = PENTIUM_PRO;
-                    if (value == ProcessorOptimizeOption.procOptimizePentium4AndAbove)
-                        this[OPT_FOR_PROCESSOR] = P4;
-                }
-            }
             public bool optimizeForWindows
             {
                 get { return getBool(OPT_FOR_WINDOWS); }
@@ -612,10 +576,6 @@ namespace Dalvelix
                         return runtimeLibraryOption.rtMultiThreadedDLL;
                     if (str.Equals(MULTITHREADED_DLL_DEBUG))
                         return runtimeLibraryOption.rtMultiThreadedDebugDLL;
-                    if (str.Equals(SINGLETHREADED))
-                        return runtimeLibraryOption.rtSingleThreaded;
-                    if (str.Equals(SINGLETHREADED_DEBUG))
-                        return runtimeLibraryOption.rtSingleThreadedDebug;
                     return runtimeLibraryOption.rtMultiThreadedDebugDLL;
                 }
                 // The stored names must match the getter's names exactly. For example,
@@ -631,10 +591,6 @@ namespace Dalvelix
                         this[RUNTIME_LIBRARY] = MULTITHREADED_DLL_DEBUG;
                     if (value == runtimeLibraryOption.rtMultiThreadedDLL)
                         this[RUNTIME_LIBRARY] = MULTITHREADED_DLL;
-                    if (value == runtimeLibraryOption.rtSingleThreaded)
-                        this[RUNTIME_LIBRARY] = SINGLETHREADED;
-                    if (value == runtimeLibraryOption.rtSingleThreadedDebug)
-                        this[RUNTIME_LIBRARY] = SINGLETHREADED_DEBUG;
                 }
             }
             /// <summary>
@@ -786,21 +742,17 @@ namespace Dalvelix
                     String str = this[CREATE_USE];
                     if (str.Equals(NOT_USE))
                         return pchOption.pchNone;
-                    if (str.Equals(AUTO_GENERATE))
-                        return pchOption.pchGenerateAuto;
                     if (str.Equals(USE_PCH))
                         return pchOption.pchUseUsingSpecific;
                     return pchOption.pchNone;
                 }
-                // Any value other than pchUseUsingSpecific or pchGenerateAuto is stored as
+                // Any value other than pchUseUsingSpecific is stored as
                 // NotUsing, which the getter maps back to pchNone.
                 set
                 {
                     String str = NOT_USE;
                     if (value == pchOption.pchUseUsingSpecific)
                         str = USE_PCH;
-                    if (value == pchOption.pchGenerateAuto)
-                        str = AUTO_GENERATE;
                     this[CREATE_USE] = str;
                 }
             }
