@@ -1,0 +1,5 @@
+namespace $PROJECT_NAME$ {
+	class $SUITE_NAME$ {
+$ITERATE_CASE$
+	}
+}
