@@ -50,7 +50,7 @@ namespace Dalvelix
 			string studioInstallDir = StudioEnvironment.getVisualStudioInstallPath( m_appObject );
 			// The template is located relative to the install path returned for the studio; if the
 			// layout differs, File.Exists fails and no project is created.
-			string projectPath = Path.Combine( studioInstallDir, "..\\..\\vb7\\VBProjects\\DalvelixEmptyProject.vsz" );
+			string projectPath = Path.Combine( studioInstallDir, "../../vb7/VBProjects/DalvelixEmptyProject.vsz" );
 
 			// проверить, существует ли пустой проект в установленых шаблонах
 			if( !File.Exists( projectPath ) ) 

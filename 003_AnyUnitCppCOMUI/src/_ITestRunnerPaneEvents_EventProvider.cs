@@ -1287,12 +1287,11 @@ namespace AnyUnitCppCOMUI
         #region IDisposable Members
 
         /// <summary>
-        /// Calls Finalize directly, then SuppressFinalize so the runtime does not call it a second
-        /// time for this instance.
+        /// Unadvises every sink helper and releases the connection point, then SuppressFinalize.
         /// </summary>
         public void Dispose()
         {
-            this.Finalize();
+            this.Cleanup();
             GC.SuppressFinalize(this);
         }
 

@@ -22,7 +22,7 @@ namespace UnitTestMonitor
                 ADDIN_TOOLWINDOW_NAME, 
                 RUNNER_TOOL_WINDOW_GUID,
                 ref runnerPane);
-            AnyUnitCOMUI.ITestRunnerPane pane = runnerPane as AnyUnitCOMUI.ITestRunnerPane;
+            AnyUnitCppCOMUI.ITestRunnerPane pane = runnerPane as AnyUnitCppCOMUI.ITestRunnerPane;
             // The tab picture is set only when the hosted object implements ITestRunnerPane.
             if (pane != null) {
                 toolWindow.SetTabPicture(pane.GetPicture());
@@ -34,7 +34,7 @@ namespace UnitTestMonitor
             // skipped.
             if (! env.commandLineMode) {
                 TestRunnerEventsHandler testRunnerEventsHandler = new TestRunnerEventsHandler(env, addinObjects, toolWindow, runnerPane);
-                addinObjects.put(addinObjects);
+                addinObjects.put(testRunnerEventsHandler);
             }
 
             SolutionEventsHandler solutionEventsHandler = new SolutionEventsHandler(env, addinObjects);

@@ -9,7 +9,7 @@ namespace UnitTestMonitor
 	{
 		private const string ANYUNIT_CATEGORY = "AnyUnit";
 
-		public static void updateImmediateTestResults(AnyUnitCOMUI.ITestRunnerPane pane, TaskList taskList,
+		public static void updateImmediateTestResults(AnyUnitCppCOMUI.ITestRunnerPane pane, TaskList taskList,
 			string testName, TestResults results)
 		{
 			// An empty result tree adds nothing to the pane or to the task list.
@@ -26,7 +26,7 @@ namespace UnitTestMonitor
 			}
 		}
 
-		public static void updateTestResults(AnyUnitCOMUI.ITestRunnerPane pane, TaskList taskList,
+		public static void updateTestResults(AnyUnitCppCOMUI.ITestRunnerPane pane, TaskList taskList,
 			string testSetName, string testName, TestResults results)
 		{
 			if (results.root.numberOfChildren == 0) return;
@@ -40,7 +40,7 @@ namespace UnitTestMonitor
 			}
 		}
 
-		private static void addNode(AnyUnitCOMUI.ITestRunnerPane pane, TaskList taskList, 
+		private static void addNode(AnyUnitCppCOMUI.ITestRunnerPane pane, TaskList taskList, 
 			ArrayList path, TestNode node, string testSetName, string testName)
 		{
 			string[]	arr = new string[path.Count];
@@ -65,7 +65,7 @@ namespace UnitTestMonitor
 			}
 		}
 
-		private static void addImmediateNode(AnyUnitCOMUI.ITestRunnerPane pane, TaskList taskList, 
+		private static void addImmediateNode(AnyUnitCppCOMUI.ITestRunnerPane pane, TaskList taskList, 
             ArrayList path, TestNode node, string testName)
 		{
 			string[]	arr = new string[path.Count];

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 using Microsoft.Win32;
 using VSLangProj;
-using AnyUnitCOMUI;
+using AnyUnitCppCOMUI;
 using EnvDTE;
 
 using Dalvelix;
@@ -269,7 +269,7 @@ namespace UnitTestMonitor {
 			
 			m_buildPane.Clear();
 			
-			SolutionConfiguration solutionConfiguration = m_env.appObject.Solution.SolutionBuild.ActiveConfiguration;
+			EnvDTE.SolutionConfiguration solutionConfiguration = m_env.appObject.Solution.SolutionBuild.ActiveConfiguration;
 			
 			m_env.saveModifiedFiles();
 		
@@ -382,7 +382,7 @@ namespace UnitTestMonitor {
 			buildPane.Activate();
 			buildPane.Clear();
 			
-			SolutionConfiguration solutionConfiguration = studioEnv.currentSolution.SolutionBuild.ActiveConfiguration;
+			EnvDTE.SolutionConfiguration solutionConfiguration = studioEnv.currentSolution.SolutionBuild.ActiveConfiguration;
 
 			studioEnv.saveModifiedFiles();
 			

@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using AnyUnitCOM;
+using AnyUnitCppCOMUI;
 using EnvDTE;
 using Dalvelix;
 
@@ -9,7 +9,7 @@ namespace UnitTestMonitor
 	/// <summary>
 	/// Handles events and properties in TestRunnerToolWindow.
 	/// </summary>
-	public partial class TestRunnerEventsHandler : IDisposable, AnyUnitCOMUI._ITestRunnerPaneEvents 
+	public partial class TestRunnerEventsHandler : IDisposable, AnyUnitCppCOMUI._ITestRunnerPaneEvents 
 	{     
 		/// <summary>
 		/// Shared registry of add-in objects, looked up by type. The TestRunner entry is put here
@@ -19,7 +19,7 @@ namespace UnitTestMonitor
 		private StudioEnvironment m_env;
 		
 		private Window m_runnerToolWindow;
-		private AnyUnitCOMUI.ITestRunnerPane o_runnerToolWindow;
+		private AnyUnitCppCOMUI.ITestRunnerPane o_runnerToolWindow;
 
 		// advise cookie and connection point of the runner window
 		private int m_runnerWindowAdviseCookie;
@@ -299,7 +299,7 @@ namespace UnitTestMonitor
 			}
 		}
 
-		public void OnTestMoved(string OldTestSetName, string NewTestSetName, string TestName, int OldPosition, int NewPosition)
+		public void OnTestMoved(string TestName, string OldTestSetName, string NewTestSetName, int OldPosition, int NewPosition)
 		{
 			try
 			{
@@ -378,7 +378,7 @@ namespace UnitTestMonitor
 			}
         }
 
-		public void OnShowContextResult(string TestName, AnyUnitCOMUI.TestResult result)
+		public void OnShowContextResult(string TestName, AnyUnitCppCOMUI.TestResult result)
 		{
 			try
 			{

@@ -9,27 +9,27 @@ namespace UnitTestMonitor
 	{
 		private System.Collections.ArrayList m_commands = new System.Collections.ArrayList();
 		private Dalvelix.StudioEnvironment m_env = null;
-		private Microsoft.Office.Core.CommandBar m_toolBar = null;
+		private Microsoft.VisualStudio.CommandBars.CommandBar m_toolBar = null;
 
 		public ToolBar(Dalvelix.StudioEnvironment env, string caption)
 		{
 			m_env = env;
-			Microsoft.Office.Core.CommandBars commandBars = m_env.appObject.CommandBars;
+			Microsoft.VisualStudio.CommandBars.CommandBars commandBars = (Microsoft.VisualStudio.CommandBars.CommandBars)m_env.appObject.CommandBars;
 			// Looking up a command bar that does not exist throws, so the catch creates the
 			// toolbar under the main menu bar instead.
 			try
 			{
-				m_toolBar = commandBars[caption] as Microsoft.Office.Core.CommandBar;
+				m_toolBar = commandBars[caption] as Microsoft.VisualStudio.CommandBars.CommandBar;
 			}
 			catch(System.Exception)
 			{
-				Microsoft.Office.Core.CommandBar menubar = commandBars["MenuBar"] as Microsoft.Office.Core.CommandBar;
-				m_toolBar = m_env.appObject.Commands.AddCommandBar(caption,EnvDTE.vsCommandBarType.vsCommandBarTypeToolbar, menubar,m_env.appObject.Commands.Count+1) as Microsoft.Office.Core.CommandBar;
+				Microsoft.VisualStudio.CommandBars.CommandBar menubar = commandBars["MenuBar"] as Microsoft.VisualStudio.CommandBars.CommandBar;
+				m_toolBar = m_env.appObject.Commands.AddCommandBar(caption,EnvDTE.vsCommandBarType.vsCommandBarTypeToolbar, menubar,m_env.appObject.Commands.Count+1) as Microsoft.VisualStudio.CommandBars.CommandBar;
 			}
 
 			// Both paths must leave m_toolBar set, since this line and every later member use it
 			// without a null check.
-			m_toolBar.Position = Microsoft.Office.Core.MsoBarPosition.msoBarTop;
+			m_toolBar.Position = Microsoft.VisualStudio.CommandBars.MsoBarPosition.msoBarTop;
 		}
 
 		/// <summary>
@@ -72,9 +72,9 @@ namespace UnitTestMonitor
                         
 			// The cast assumes the control the command creates is a button; the new button goes at
 			// the end of the toolbar.
-			Microsoft.Office.Core.CommandBarButton button = (Microsoft.Office.Core.CommandBarButton)
+			Microsoft.VisualStudio.CommandBars.CommandBarButton button = (Microsoft.VisualStudio.CommandBars.CommandBarButton)
 				command.AddControl(m_toolBar,m_toolBar.Controls.Count+1);
-			button.Style = Microsoft.Office.Core.MsoButtonStyle.msoButtonIcon;
+			button.Style = Microsoft.VisualStudio.CommandBars.MsoButtonStyle.msoButtonIcon;
 			m_commands.Add(name);
 		}
 

@@ -3,7 +3,6 @@ using System.Xml;
 using System.Xml.XPath;
 using System.Collections;
 
-using Utils;
 using EnvDTE;
 
 using Dalvelix;

@@ -1,0 +1,10 @@
+using NUnit.Framework;
+
+namespace $PROJECT_NAME$
+{
+	[TestFixture]
+	public class $SUITE_NAME$
+	{
+$ITERATE_TEST_CASE$
+	}
+}
