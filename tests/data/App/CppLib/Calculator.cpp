@@ -1,0 +1,11 @@
+#include "Calculator.h"
+
+int Calculator::add(int a, int b)
+{
+	return a + b;
+}
+
+int Calculator::multiply(int a, int b)
+{
+	return a * b;
+}
