@@ -27,7 +27,8 @@ namespace UnitTestMonitor {
         protected override bool exec() {
             // homeDir is joined by plain concatenation, so it must end with a path separator.
             string path = m_env.homeDir + @"AnyUnit.chm";
-            System.Diagnostics.Process.Start(path);
+            // Mono starts no viewer for a document, so the desktop's opener is asked for one.
+            System.Diagnostics.Process.Start("xdg-open", "\"" + path + "\"");
 		    return true;
         }
     }
