@@ -443,7 +443,7 @@ namespace UnitTestMonitor
 			}
 			// A failure becomes a child of its test case, and it holds the stack trace as its own
 			// child. The task list only creates items for leaf nodes.
-			TestNode messageNode = new TestFailure("Failure:" + message);
+			TestNode messageNode = new TestFailure(message);
 			messageNode.status = false;
 			parent.add(messageNode);
 

@@ -174,7 +174,8 @@ namespace Studio
 
 		public void MoveToDisplayColumn(int line, int column, bool extend)
 		{
-			m_active = TextPointModel.offsetOf(m_document.text, line, column);
+			// display columns start at 1; 0 stays on the line's start
+			m_active = TextPointModel.offsetOf(m_document.text, line, Math.Max(column, 1));
 			if (!extend)
 				m_anchor = m_active;
 		}

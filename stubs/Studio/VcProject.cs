@@ -215,6 +215,8 @@ namespace Studio
 			m_name = name;
 			foreach (string t in VcProjectModel.TOOLS)
 				tool(t);
+			// the IDE's default debugging command: the built program
+			m_debugSettings.bag["Command"] = "$(TargetPath)";
 		}
 
 		public string Name { get { return m_name; } }
