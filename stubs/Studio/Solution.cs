@@ -40,6 +40,19 @@ namespace Studio
 		public GlobalsModel Globals { get { return m_globals; } }
 		public SolutionBuildModel SolutionBuild { get { return m_build; } }
 
+		/// <summary>
+		/// The solution's projects, as they are now.
+		/// </summary>
+		public ListModel Projects
+		{
+			get
+			{
+				ListModel projects = new ListModel(typeof(EnvDTE.Projects));
+				projects.items.AddRange(items);
+				return projects;
+			}
+		}
+
 		public bool IsDirty
 		{
 			get { return m_isDirty; }
