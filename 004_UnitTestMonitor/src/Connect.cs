@@ -89,6 +89,7 @@ namespace UnitTestMonitor
 				if (!m_env.commandLineMode)
 				{
 					EventHandlerHelper.createTestRunnerToolWindow(m_env, ref toolWindow, ref runnerPane);
+					toolWindow.Visible = true;
 				}
 				EventHandlerHelper.setHandlers(m_addinObjects, m_env, toolWindow, runnerPane);
 

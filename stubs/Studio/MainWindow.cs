@@ -56,6 +56,8 @@ namespace Studio
 			Controls.Add(m_menu);
 			Controls.Add(status);
 			MainMenuStrip = m_menu;
+			// Every bar stays in sight: the menu strip wraps instead of hiding what does not fit.
+			m_menu.LayoutStyle = ToolStripLayoutStyle.Flow;
 
 			m_timer.Interval = 500;
 			m_timer.Tick += new EventHandler(onTick);

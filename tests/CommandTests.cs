@@ -1,0 +1,164 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using EnvDTE;
+using Microsoft.Win32;
+using Dalvelix;
+using UnitTestMonitor;
+using Xunit;
+
+/// <summary>
+/// The add-in's commands of issue 7, each run through Connect.Exec as the IDE runs it.
+/// </summary>
+public class CommandTests
+{
+	/// <summary>
+	/// Answers the next message box with Yes; the session's own closer, which answers No, waits
+	/// meanwhile.
+	/// </summary>
+	static IDisposable yes(AddinSession session)
+	{
+		Timer closer = (Timer)typeof(AddinSession).GetField("m_messageCloser", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(session);
+		closer.Stop();
+		Timer timer = new Timer();
+		timer.Interval = 50;
+		timer.Tick += delegate
+		{
+			foreach (Form form in Application.OpenForms)
+			{
+				if (form.GetType().Name == "MessageBoxForm" && form.Visible)
+				{
+					timer.Stop();
+					form.DialogResult = DialogResult.Yes;
+					closer.Start();
+					return;
+				}
+			}
+		};
+		timer.Start();
+		return timer;
+	}
+
+	[Fact]
+	public void EnableStoresAndDisableClearsTheSolutionConfiguration()
+	{
+		using (AddinSession session = new AddinSession("App"))
+		{
+			Globals globals = session.host.dte.Solution.Globals;
+			session.exec("EnableAnyUnit");
+			session.host.executeCommand("File.SaveAll");
+			Assert.Equal("Yes", globals["utm.general.enable"]);
+			Assert.Contains("utm.general.enable = Yes", File.ReadAllText(session.solutionPath));
+
+			using (yes(session))
+				session.exec("DisableAnyUnit");
+			session.host.executeCommand("File.SaveAll");
+			Assert.False(session.configuration.solutionConfiguration.isEnabled);
+			Assert.DoesNotContain("utm.", File.ReadAllText(session.solutionPath));
+		}
+	}
+
+	[Fact]
+	public void MarkAndUnmarkSetTheProjectsLayout()
+	{
+		using (AddinSession session = new AddinSession("App"))
+		{
+			session.exec("EnableAnyUnit");
+			Project project = session.select("CsLib");
+			session.exec("MarkAsTestProject");
+			Assert.Equal(TestProjectHelper.LEGACY_TEST_PROJECT_LAYOUT, project.Globals["utm.layout"]);
+			session.exec("UnmarkAsTestProject");
+			Assert.False(project.Globals.get_VariablePersists("utm.layout"));
+			Assert.Equal(new object[] {
+				"Project 'CsLib' is now marked as a test project.",
+				"Project 'CsLib' is now unmarked as a test project." }, session.messages.ToArray());
+		}
+	}
+
+	[Fact]
+	public void ToggleTestRunnerShowsAndHidesItsWindow()
+	{
+		using (AddinSession session = new AddinSession("App"))
+		{
+			Window runner = session.host.dte.Windows.Item(PaneUser.RUNNER_WINDOW);
+			bool visible = runner.Visible;
+			session.exec("ToggleTestRunner");
+			Assert.Equal(!visible, runner.Visible);
+			session.exec("ToggleTestRunner");
+			Assert.Equal(visible, runner.Visible);
+		}
+	}
+
+	/// <summary>
+	/// Setup.sln holds only a setup project, a kind the add-in does not support.
+	/// </summary>
+	[Fact]
+	public void NoCommandsAvailableExplainsAnUnsupportedSolution()
+	{
+		using (AddinSession session = new AddinSession("Setup"))
+		{
+			session.exec("EnableAnyUnit");
+			session.exec("NoCommandsAvailable");
+			Assert.Equal(new object[] { "AnyUnit can not apply any command to this item because this solution does not have any supported projects." },
+				session.messages.ToArray());
+		}
+	}
+
+	/// <summary>
+	/// A layout folder added to the add-in's settings in the registry (as Tools->Options does) is
+	/// mounted once the options are reloaded.
+	/// </summary>
+	[Fact]
+	public void ReloadOptionsRereadsTheLayoutFolders()
+	{
+		using (AddinSession session = new AddinSession("App"))
+		{
+			StudioEnvironment env = session.configuration.studioEnvironment;
+			RegistryKey addin = env.currentUserAddinKey != null ? env.currentUserAddinKey : env.localMachineAddinKey;
+			using (RegistryKey dirs = addin.CreateSubKey("AnyUnit Language Settings\\AdditionalTemplateDirectories"))
+			{
+				dirs.SetValue("ReloadOptionsTest", Path.Combine(TestPaths.data, "layouts"));
+				try
+				{
+					Assert.DoesNotContain("Simple", session.get<LayoutManagerHolder>().manager.layouts);
+					session.exec("ReloadOptions");
+					Assert.Contains("Simple", session.get<LayoutManagerHolder>().manager.layouts);
+				}
+				finally
+				{
+					dirs.DeleteValue("ReloadOptionsTest");
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// The layout chosen and the solution's layout folders are stored with the solution.
+	/// </summary>
+	[Fact]
+	public void LayoutConfigurationSavesTheActiveLayoutAndFolders()
+	{
+		using (AddinSession session = new AddinSession("App"))
+		{
+			session.exec("EnableAnyUnit");
+			// A solution layout folder, as an earlier Layout Configuration left it.
+			copyLayout(Path.Combine(TestPaths.data, "layouts", "Simple"), Path.Combine(session.dir, "layouts", "Simple"));
+			session.get<LayoutManagerHolder>().manager.addSolutionDir("layouts", session.dir);
+
+			using (AddinSession.answer("LayoutConfigurationForm",
+				delegate(Form form) { ((ComboBox)AddinSession.find(form, "m_layouts")).SelectedItem = "Simple"; }, "okButton"))
+				session.exec("LayoutConfiguration");
+			Globals globals = session.host.dte.Solution.Globals;
+			Assert.Equal("Simple", globals["utm.layouts.active_layout"]);
+			Assert.Equal("layouts", globals["utm.layouts.layout_dirs"]);
+		}
+	}
+
+	static void copyLayout(string from, string to)
+	{
+		Directory.CreateDirectory(to);
+		foreach (string file in Directory.GetFiles(from))
+			File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
+	}
+}

@@ -1,0 +1,84 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using UnitTestMonitor;
+using Xunit;
+
+/// <summary>
+/// The add-in's handlers of solution events and its two dialogs of issue 6 (Add Test Set, About).
+/// </summary>
+public class HandlerTests
+{
+	[Fact]
+	public void SolutionEventsReachTheHandlers()
+	{
+		using (AddinSession session = new AddinSession("App"))
+		{
+			string testFile = Path.ChangeExtension(session.solutionPath, ".test");
+			session.exec("EnableAnyUnit");
+			TestSetCollection sets = session.get<TestRunner>().testSetCollection;
+
+			// File.SaveAll and closing the solution save the test sets.
+			sets.addTestSet(new TestSet("Nightly", "night runs"));
+			session.host.executeCommand("File.SaveAll");
+			Assert.Equal("Nightly,n night runs:", File.ReadAllText(testFile).Trim());
+			sets.addTestSet(new TestSet("Weekly", "week runs"));
+			session.host.closeSolution();
+			Assert.Null(session.get<TestRunner>());
+			Assert.Contains("Weekly,n week runs:", File.ReadAllText(testFile));
+
+			// Opening loads the solution's configuration and a runner with its test sets.
+			session.host.openSolution(session.solutionPath);
+			Assert.True(session.configuration.solutionConfiguration.isEnabled);
+			Assert.Equal(2, session.get<TestRunner>().testSetCollection.testSets.Count);
+			Assert.Empty(session.messages);
+		}
+	}
+
+	/// <summary>
+	/// The pane's Add Test Set: a name and description entered are added (disabled); a duplicate
+	/// name is refused and the dialog stays open; Cancel adds nothing.
+	/// </summary>
+	[Fact]
+	public void AddTestSetDialogAddsWhatTheUserEntered()
+	{
+		using (AddinSession session = new AddinSession("App"))
+		{
+			session.exec("EnableAnyUnit");
+			PaneUser user = new PaneUser(session);
+			using (AddinSession.answer("AddTestSetForm", delegate(Form form)
+				{
+					AddinSession.find(form, "m_testSetName").Text = "Nightly";
+					AddinSession.find(form, "m_testSetDescription").Text = "night runs";
+				}, "ok_button"))
+				user.click(null, "Add Test Set", null);
+			using (AddinSession.answer("AddTestSetForm", delegate(Form form)
+				{
+					AddinSession.find(form, "m_testSetName").Text = "Nightly";
+					((Button)AddinSession.find(form, "ok_button")).PerformClick();
+				}, "cancel_button"))
+				user.click(null, "Add Test Set", null);
+
+			TestSetCollection sets = session.get<TestRunner>().testSetCollection;
+			Assert.Single(sets.testSets);
+			Assert.Equal("night runs", ((TestSet)sets.testSets[0]).description);
+			Assert.False(user.node("Nightly", null).Checked);
+			Assert.Equal(new object[] { "Duplicate test set name. Test set Nightly already exists." }, session.messages.ToArray());
+		}
+	}
+
+	[Fact]
+	public void AboutShowsOwnerAndVersion()
+	{
+		using (AddinSession session = new AddinSession("App"))
+		{
+			string[] shown = null;
+			using (AddinSession.answer("AboutForm", delegate(Form form)
+				{
+					shown = new string[] { AddinSession.find(form, "m_versionNumber").Text, AddinSession.find(form, "m_registeredOwner").Text };
+				}, "ok_button"))
+				Assert.True(session.exec("AnyUnitAbout"));
+			Assert.Equal(new string[] { "Version 1.3.1", "Registered to: " + Environment.UserName }, shown);
+		}
+	}
+}
