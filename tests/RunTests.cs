@@ -125,6 +125,26 @@ public class RunTests
 	}
 
 	[Fact]
+	public void ABuildTheUserStartsRunsTheTestSetsWhenExecuteAfterRebuildIsSet()
+	{
+		using (AddinSession session = runs())
+		using (RegistryKey settings = addinKey().CreateSubKey("AnyUnit Language Settings"))
+		{
+			settings.SetValue("ExecuteAfterRebuild", "1");
+			try
+			{
+				SolutionBuild build = session.host.dte.Solution.SolutionBuild;
+				build.BuildProject(build.ActiveConfiguration.Name, session.project("Calc").UniqueName, true);
+				Assert.Equal(String.Format(SUMMARY, 2, 2), session.host.dte.StatusBar.Text);
+			}
+			finally
+			{
+				settings.DeleteValue("ExecuteAfterRebuild");
+			}
+		}
+	}
+
+	[Fact]
 	public void NUnitReportGivesSuitesCasesAndFailureLocationsAndNothingWhenMalformed()
 	{
 		using (AddinSession session = runs())
@@ -183,11 +203,20 @@ public class RunTests
 	private static AddinSession runs()
 	{
 		AddinSession session = new AddinSession("Runs");
-		string key = Studio.Host.REGISTRY_ROOT + "\\Addins\\" + AddinSession.ADDIN_NAME;
-		RegistryKey hive = Registry.CurrentUser.OpenSubKey(key) != null ? Registry.CurrentUser : Registry.LocalMachine;
-		using (RegistryKey nunit = hive.CreateSubKey(key + "\\Test Runner: NUnit"))
+		using (RegistryKey key = addinKey())
+		using (RegistryKey nunit = key.CreateSubKey("Test Runner: NUnit"))
 			nunit.SetValue("ExecutablePath", Path.Combine(STUBS, "nunit-console", "nunit-console.exe"));
 		return session;
+	}
+
+	/// <summary>
+	/// The add-in's settings key as the add-in reads it: the current user's if there is one.
+	/// </summary>
+	private static RegistryKey addinKey()
+	{
+		string key = Studio.Host.REGISTRY_ROOT + "\\Addins\\" + AddinSession.ADDIN_NAME;
+		RegistryKey hive = Registry.CurrentUser.OpenSubKey(key) != null ? Registry.CurrentUser : Registry.LocalMachine;
+		return hive.CreateSubKey(key);
 	}
 
 	private static TreeView tree(AddinSession session)

@@ -38,14 +38,14 @@ namespace UnitTestMonitor
 
 		/// <summary>
 		/// Builds started by a test run happen while inTestRunMode is set, so they never start
-		/// another run. A Clean builds nothing and runs nothing.
+		/// another run.
 		/// </summary>
 		public void buildDone(vsBuildScope scope, vsBuildAction action)
 		{
 			try
 			{
 				UTMConfiguration utmconf = m_addin_objects[typeof(UTMConfiguration)] as UTMConfiguration;
-				if (utmconf.inTestRunMode || action == vsBuildAction.vsBuildActionClean || !utmconf.executeAfterEachBuild)
+				if (utmconf.inTestRunMode || !utmconf.executeAfterEachBuild)
 				{
 					return;
 				}
