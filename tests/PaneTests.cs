@@ -30,7 +30,7 @@ namespace AnyUnit.Tests
 			m_form.Controls.Add(m_pane);
 			m_form.Show();
 			m_api = m_pane;
-			m_tree = (TreeView)find(m_pane, typeof(TreeView), null);
+			m_tree = (TreeView)PaneUser.find(m_pane, typeof(TreeView), null);
 
 			m_api.Init();
 			m_api.AddTestSet("Set A", "first", true);
@@ -43,19 +43,6 @@ namespace AnyUnit.Tests
 		public void Dispose()
 		{
 			m_form.Dispose();
-		}
-
-		private static Control find(Control parent, Type type, string text)
-		{
-			foreach (Control c in parent.Controls)
-			{
-				if (type.IsInstanceOfType(c) && (text == null || c.Text == text))
-					return c;
-				Control found = find(c, type, text);
-				if (found != null)
-					return found;
-			}
-			return null;
 		}
 
 		/// <summary>
@@ -95,7 +82,7 @@ namespace AnyUnit.Tests
 			provider.add_OnRun(delegate { runs++; });
 			provider.add_OnTestSetStatusChanged(delegate(string name, bool enabled) { changes.Add(name + "=" + enabled); });
 
-			Button run = (Button)find(m_pane, typeof(Button), "Run");
+			Button run = (Button)PaneUser.find(m_pane, typeof(Button), "Run");
 			Assert.False(run.Enabled);
 			m_api.RunAvailable = true;
 			run.PerformClick();

@@ -23,7 +23,8 @@ class PaneUser
 		tree = (TreeView)control(typeof(TreeView), null);
 	}
 
-	private static Control find(Control parent, Type type, string text)
+	/// <summary>The control of that type (and text, when given) anywhere under parent.</summary>
+	public static Control find(Control parent, Type type, string text)
 	{
 		foreach (Control c in parent.Controls)
 		{

@@ -58,19 +58,19 @@ public class RunTests
 	{
 		using (AddinSession session = runs())
 		{
-			TreeView runner = tree(session);
-			session.host.dte.Windows.Item(EventHandlerHelper.RUNNER_TOOL_WINDOW_GUID).Visible = true;
+			PaneUser pane = new PaneUser(session);
+			TreeView runner = pane.tree;
 
-			click(runner, runner.Nodes["Unit"].Nodes["CsTests"], "Run");
+			pane.click(runner.Nodes["Unit"].Nodes["CsTests"], "Run", null);
 			Assert.Contains(String.Format(SUMMARY, 1, 1), session.host.outputText("Build"));
-			click(runner, runner.Nodes["Unit"].Nodes["CsTests"], "Show");
+			pane.click(runner.Nodes["Unit"].Nodes["CsTests"], "Show", null);
 			Assert.Contains("Test run results for test CsTests in test set Unit:", session.host.outputText("AnyUnit"));
 			Assert.Contains("1) Failed : CalcTests.Fails", session.host.outputText("AnyUnit"));
 			TreeNode failure = runner.Nodes["Unit"].Nodes["CsTests"].Nodes[0].Nodes[1].Nodes[0];
-			click(runner, failure, "Show");
+			pane.click(failure, "Show", null);
 			assertShown(session, "CsTests/CalcTests.cs", 15);
 
-			click(runner, runner.Nodes["Native"], "Run");
+			pane.click(runner.Nodes["Native"], "Run", null);
 			Assert.Equal(String.Format(SUMMARY, 1, 1), session.host.dte.StatusBar.Text);
 			Assert.Equal("Native-|CppTests-|Assertion:CalcTest::fails-|CalcTest::adds+|", dump(runner.Nodes["Native"]));
 			Assert.Equal("", dump(runner.Nodes["Unit"]));
@@ -83,8 +83,7 @@ public class RunTests
 	{
 		using (AddinSession session = new AddinSession("BuildFails"))
 		{
-			session.host.dte.Windows.Item(EventHandlerHelper.RUNNER_TOOL_WINDOW_GUID).Visible = true;
-			((Button) find((Control) session.get<TestRunner>().pane, typeof(Button), "Run")).PerformClick();
+			((Button) new PaneUser(session).control(typeof(Button), "Run")).PerformClick();
 
 			string build = session.host.outputText("Build");
 			Assert.Contains("Broken.cs(4,1): error", build);
@@ -221,7 +220,7 @@ public class RunTests
 
 	private static TreeView tree(AddinSession session)
 	{
-		return (TreeView) find((Control) session.get<TestRunner>().pane, typeof(TreeView), null);
+		return new PaneUser(session).tree;
 	}
 
 	/// <summary>
@@ -236,32 +235,6 @@ public class RunTests
 	private static TaskList taskList(AddinSession session)
 	{
 		return (TaskList) session.host.dte.Windows.Item(EnvDTE.Constants.vsWindowKindTaskList).Object;
-	}
-
-	private static Control find(Control parent, Type type, string text)
-	{
-		foreach (Control c in parent.Controls)
-		{
-			if (type.IsInstanceOfType(c) && (text == null || c.Text == text))
-				return c;
-			Control found = find(c, type, text);
-			if (found != null)
-				return found;
-		}
-		return null;
-	}
-
-	/// <summary>
-	/// Selects the node and clicks the item of its context menu, as a user does.
-	/// </summary>
-	private static void click(TreeView tree, TreeNode node, string item)
-	{
-		tree.SelectedNode = node;
-		tree.ContextMenuStrip.Show(tree, Point.Empty);
-		foreach (ToolStripItem i in tree.ContextMenuStrip.Items)
-			if (i.Text == item)
-				i.PerformClick();
-		tree.ContextMenuStrip.Close();
 	}
 
 	/// <summary>
