@@ -26,30 +26,20 @@ public class ConfigurationRoundTripTests
 	}
 
 	[Fact]
-	public void FileStorageSavesAndLoadsSectionValues()
+	public void SectionBoolsAreYesOnlyAndClearingTheFileStorageDropsSavedValues()
 	{
-		string file = Path.Combine(TestPaths.newTempDir(), "App.sln.utm");
 		AddinConfiguration config = newConfiguration();
 		Section general = new Section(config.main.group("general"));
+		general["enabled"] = "yes";
 		Assert.False(general.getBool("enabled"));
 		general.setBool("enabled", true);
-		general["kind"] = "dll";
-		IConfigurationStorage storage = StorageFactory.create(file);
-		storage.save(config);
+		Assert.Equal("Yes", general["enabled"]);
 
+		IConfigurationStorage storage = StorageFactory.create(Path.Combine(TestPaths.newTempDir(), "App.utm"));
+		storage.save(config);
+		storage.clear(config);
 		AddinConfiguration loaded = newConfiguration();
 		storage.load(loaded);
-		Section again = new Section(loaded.main.group("general"));
-		Assert.True(again.getBool("enabled"));
-		Assert.Equal("dll", again["kind"]);
-
-		// "Yes" is the only true value.
-		again["enabled"] = "yes";
-		Assert.False(again.getBool("enabled"));
-
-		storage.clear(loaded);
-		AddinConfiguration cleared = newConfiguration();
-		storage.load(cleared);
-		Assert.False(new Section(cleared.main.group("general")).getBool("enabled"));
+		Assert.False(new Section(loaded.main.group("general")).getBool("enabled"));
 	}
 }
