@@ -32,16 +32,21 @@ public class GenerationTests : IDisposable
 		{
 			key.DeleteValue("InteractiveMode", false);
 			key.DeleteValue("GenerateNamesForClasses", false);
+			key.DeleteValue("GenerateNamesForFunctions", false);
 		}
 	}
 
-	/// <summary>The registry options: the dialog shown or not, suites generated from the classes or not.</summary>
-	static void options(bool interactive, bool suitesFromClasses)
+	/// <summary>
+	/// The registry options: the dialog shown or not, suites generated from the classes or not, cases
+	/// for global functions or not.
+	/// </summary>
+	static void options(bool interactive, bool suitesFromClasses, bool casesFromFunctions)
 	{
 		using (RegistryKey key = Registry.LocalMachine.CreateSubKey(SETTINGS))
 		{
 			key.SetValue("InteractiveMode", interactive ? "1" : "0");
 			key.SetValue("GenerateNamesForClasses", suitesFromClasses ? "1" : "0");
+			key.SetValue("GenerateNamesForFunctions", casesFromFunctions ? "1" : "0");
 		}
 	}
 
@@ -105,7 +110,7 @@ public class GenerationTests : IDisposable
 	[Fact]
 	public void AddUnitTestProjectMakesTheCppAndVbTestProjectsFromTheLayoutAndTheCode()
 	{
-		options(false, true);
+		options(false, true, false);
 		Project cpp = addTestProject("CppLib", "CppUnit");
 		Assert.Equal(new[] { "Main.cpp", "TestCalculator.cpp", "TestCalculator.h" }, names(cpp));
 		Assert.Contains("\tCPPUNIT_TEST(testadd);\n\tCPPUNIT_TEST(testmultiply);\n", read(cpp, "TestCalculator.h").Replace("\r\n", "\n"));
@@ -130,7 +135,7 @@ public class GenerationTests : IDisposable
 	[Fact]
 	public void AddUnitTestProjectDialogRefusesAnExistingFolderForCSharpAndTakesSuitesFromTheCode()
 	{
-		options(true, false);
+		options(true, false, false);
 		string taken = Path.Combine(session.dir, "Taken");
 		Directory.CreateDirectory(taken);
 		using (answerEach("AddUnitTestProjectDialogNew",
@@ -159,10 +164,49 @@ public class GenerationTests : IDisposable
 		Assert.Equal(new object[] { session.project("CsLib") }, requiredProjects(cs));
 	}
 
+	/// <summary>
+	/// CppLib's free function clampSide gets the suite TestGlobals only when cases for global
+	/// functions are asked for.
+	/// </summary>
+	[Fact]
+	public void AddUnitTestProjectMakesTheGlobalsSuiteOnlyWhenFunctionsAreAsked()
+	{
+		options(false, true, false);
+		Project cpp = addTestProject("CppLib", "CppUnit");
+		Assert.Equal(new[] { "Main.cpp", "TestCalculator.cpp", "TestCalculator.h" }, names(cpp));
+		session.host.dte.Solution.Remove(cpp);
+		Directory.Delete(Path.GetDirectoryName(cpp.FullName), true);
+
+		options(false, true, true);
+		cpp = addTestProject("CppLib", "CppUnit");
+		Assert.Equal(new[] { "Main.cpp", "TestCalculator.cpp", "TestCalculator.h", "TestGlobals.cpp", "TestGlobals.h" }, names(cpp));
+		Assert.Contains("CPPUNIT_TEST(testclampSide);", read(cpp, "TestGlobals.h"));
+		Assert.Equal("TestCalculator;TestGlobals", cpp.Globals["utm.suite"]);
+	}
+
+	/// <summary>
+	/// A C# test project made by Add Unit Test Project builds as the library it is and runs with
+	/// NUnit in the same session.
+	/// </summary>
+	[Fact]
+	public void ACSharpTestProjectRunsWithNUnitInTheSessionThatMadeIt()
+	{
+		options(false, true, false);
+		Project cs = addTestProject("CsLib", "CSharpNUnit");
+		RunTests.useNUnitConsole();
+		UnitTestMonitor.TestProjectHelper.setTestRunnerName(cs, "NUnit 2.2.0");
+		session.select("CsLibTest");
+		session.exec("RunTestCases");
+		Assert.Equal("Context Test Results|CsLibTest-|CsLibTest-|TestCalculator-|"
+			+ "CsLibTest.TestCalculator.testadd-|Failure:Test not implemented-|Stack Trace-|"
+			+ "CsLibTest.TestCalculator.testmultiply-|Failure:Test not implemented-|Stack Trace-|", RunTests.dump(RunTests.contextResults(session)));
+		Assert.Empty(session.messages);
+	}
+
 	[Fact]
 	public void AddTestSuiteAddsTheSuiteFilesAndRefusesADuplicateName()
 	{
-		options(false, false);
+		options(false, false, false);
 		Project cs = addTestProject("CsLib", "CSharpNUnit");
 		Assert.Empty(names(cs));
 		session.select("CsLibTest");
@@ -181,7 +225,7 @@ public class GenerationTests : IDisposable
 	[Fact]
 	public void AddTestCaseInsertsTheCaseNamedFromTheCodeAtTheCursorAtTheSuiteMarker()
 	{
-		options(false, true);
+		options(false, true, false);
 		Project cpp = addTestProject("CppLib", "CppUnit");
 		Window code = session.host.dte.OpenFile(EnvDTE.Constants.vsViewKindCode, Path.Combine(session.dir, "CppLib", "Calculator.cpp"));
 		((TextSelection)code.Selection).MoveToLineAndOffset(8, 20, false);

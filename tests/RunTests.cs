@@ -202,10 +202,18 @@ public class RunTests
 	private static AddinSession runs()
 	{
 		AddinSession session = new AddinSession("Runs");
+		useNUnitConsole();
+		return session;
+	}
+
+	/// <summary>
+	/// The NUnit runner's console set to the nunit-console stand-in.
+	/// </summary>
+	internal static void useNUnitConsole()
+	{
 		using (RegistryKey key = addinKey())
 		using (RegistryKey nunit = key.CreateSubKey("Test Runner: NUnit"))
 			nunit.SetValue("ExecutablePath", Path.Combine(STUBS, "nunit-console", "nunit-console.exe"));
-		return session;
 	}
 
 	/// <summary>
@@ -226,7 +234,7 @@ public class RunTests
 	/// <summary>
 	/// The pane's context results: its last root node.
 	/// </summary>
-	private static TreeNode contextResults(AddinSession session)
+	internal static TreeNode contextResults(AddinSession session)
 	{
 		TreeView runner = tree(session);
 		return runner.Nodes[runner.Nodes.Count - 1];
@@ -251,7 +259,7 @@ public class RunTests
 	/// A pane node and those below it with their result (+ passed, - failed); empty when no result
 	/// was shown.
 	/// </summary>
-	private static string dump(TreeNode node)
+	internal static string dump(TreeNode node)
 	{
 		if (node.ForeColor != Color.Red && node.ForeColor != Color.Green && node.Parent == null && node.Text != "Context Test Results")
 			return "";

@@ -58,8 +58,8 @@ namespace Dalvelix.AnyUnit.CodeGenerator
 			if ( !suiteForClass )
 				suites.Add( new SuiteInformation( m_nameProvider.getSuiteName( null ) ) );
 
-			// Global methods always go to this suite whatever the flags; it is added only if it
-			// ends up non-empty.
+			// Global methods go to this suite when caseForGlobalFunction is set; it is added only
+			// if it ends up non-empty.
 			SuiteInformation globalSuite = new SuiteInformation( m_nameProvider.getSuiteName( new ClassInformation( "Globals" ) ) );
 			ICodeReference[] cRefs = cInfo.references;
 
@@ -68,7 +68,7 @@ namespace Dalvelix.AnyUnit.CodeGenerator
 				if ( cRef.refType() == RefType.refClass ) 
 					addClass( cRef as ClassInformation, suites );
 
-				if ( cRef.refType() == RefType.refMethod )
+				if ( caseForGlobalFunction && cRef.refType() == RefType.refMethod )
 				{
 					string caseName = m_nameProvider.getTestCaseName( cRef );
 					TestCaseInformation caseInfo = new TestCaseInformation( caseName );

@@ -50,10 +50,10 @@ namespace Studio
 		{
 			bool vb = project.Kind == ProjectModel.VB_KIND;
 			string outDir = Path.Combine(project.directory, Paths.local((string) config.Properties.values["OutputPath"]));
-			string type = project.Properties.values["OutputType"] as string;
+			string type = project.outputType;
 			Directory.CreateDirectory(outDir);
 			StringBuilder args = new StringBuilder();
-			args.AppendFormat("-target:{0} -out:\"{1}\"", type == null ? "exe" : type.ToLower(), Path.Combine(outDir, (string) project.computed("OutputFileName")));
+			args.AppendFormat("-target:{0} -out:\"{1}\"", type == "" ? "exe" : type, Path.Combine(outDir, (string) project.computed("OutputFileName")));
 			if (config.Properties.values["DebugSymbols"] as string == "true")
 				args.Append(" -debug");
 			string own = AppDomain.CurrentDomain.BaseDirectory;

@@ -71,10 +71,17 @@ namespace Studio
 		{
 			if (name == "OutputFileName")
 			{
-				string type = m_properties.values["OutputType"] as string;
-				return m_properties.values["AssemblyName"] + (type != null && type.ToLower() == "library" ? ".dll" : ".exe");
+				return m_properties.values["AssemblyName"] + (outputType == "library" ? ".dll" : ".exe");
 			}
 			return base.computed(name);
+		}
+
+		/// <summary>
+		/// OutputType as the project file holds it, in lower case; empty when not set.
+		/// </summary>
+		public string outputType
+		{
+			get { return format(m_properties.values["OutputType"]).ToLower(); }
 		}
 
 		public override ProjectItemModel addFile(string fullName)

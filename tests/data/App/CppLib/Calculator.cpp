@@ -9,3 +9,8 @@ int Calculator::multiply(int a, int b)
 {
 	return a * b;
 }
+
+int clampSide(int side)
+{
+	return side < 0 ? 0 : side;
+}
