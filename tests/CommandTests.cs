@@ -134,7 +134,9 @@ public class CommandTests
 	}
 
 	/// <summary>
-	/// The layout chosen and the solution's layout folders are stored with the solution.
+	/// The layout chosen and the solution's layout folders are stored with the solution; folders
+	/// picked with Add, inside the solution's folder and beside it, are stored relative to it and
+	/// their layouts offered.
 	/// </summary>
 	[Fact]
 	public void LayoutConfigurationSavesTheActiveLayoutAndFolders()
@@ -142,16 +144,55 @@ public class CommandTests
 		using (AddinSession session = new AddinSession("App"))
 		{
 			session.exec("EnableAnyUnit");
+			string simple = Path.Combine(TestPaths.data, "layouts", "Simple");
 			// A solution layout folder, as an earlier Layout Configuration left it.
-			copyLayout(Path.Combine(TestPaths.data, "layouts", "Simple"), Path.Combine(session.dir, "layouts", "Simple"));
+			copyLayout(simple, Path.Combine(session.dir, "layouts", "Simple"));
 			session.get<LayoutManagerHolder>().manager.addSolutionDir("layouts", session.dir);
+			copyLayout(simple, Path.Combine(session.dir, "morelayouts", "Extra"));
+			string team = TestPaths.newTempDir();
+			copyLayout(simple, Path.Combine(team, "Team"));
 
-			using (AddinSession.answer("LayoutConfigurationForm",
-				delegate(Form form) { ((ComboBox)AddinSession.find(form, "m_layouts")).SelectedItem = "Simple"; }, "okButton"))
+			object[] offered = null;
+			using (AddinSession.answer("LayoutConfigurationForm", delegate(Form form)
+				{
+					addFolder(form, Path.Combine(session.dir, "morelayouts"));
+					addFolder(form, team);
+					ComboBox layouts = (ComboBox)AddinSession.find(form, "m_layouts");
+					offered = new object[layouts.Items.Count];
+					layouts.Items.CopyTo(offered, 0);
+					layouts.SelectedItem = "Simple";
+				}, "okButton"))
 				session.exec("LayoutConfiguration");
 			Globals globals = session.host.dte.Solution.Globals;
 			Assert.Equal("Simple", globals["utm.layouts.active_layout"]);
-			Assert.Equal("layouts", globals["utm.layouts.layout_dirs"]);
+			Assert.Equal("layouts;morelayouts;../" + Path.GetFileName(team), globals["utm.layouts.layout_dirs"]);
+			Assert.Contains("Extra", offered);
+			Assert.Contains("Team", offered);
+		}
+	}
+
+	/// <summary>
+	/// Clicks the Layout Configuration form's Add and picks the folder in the folder dialog.
+	/// </summary>
+	static void addFolder(Form form, string folder)
+	{
+		FolderBrowserDialog dialog = (FolderBrowserDialog)form.GetType().GetField("folderBrowserDialog", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+		using (Timer timer = new Timer())
+		{
+			timer.Interval = 50;
+			timer.Tick += delegate
+			{
+				foreach (Form shown in Application.OpenForms)
+					if (shown.Text == "Browse For Folder" && shown.Visible)
+					{
+						timer.Stop();
+						dialog.SelectedPath = folder;
+						((Button)PaneUser.find(shown, typeof(Button), "OK")).PerformClick();
+						return;
+					}
+			};
+			timer.Start();
+			((Button)AddinSession.find(form, "addLineButton")).PerformClick();
 		}
 	}
 

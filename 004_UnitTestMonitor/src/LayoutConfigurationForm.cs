@@ -325,9 +325,9 @@ namespace UnitTestMonitor
 				//  Solution path fully included into target path - so remove solution with device in front
 				//
 				string strRes=targetPath.Substring(solutionPath.Length);
-				//  remove hanging '\' in front (happens only if solution not device!)
+				//  remove hanging '/' in front (happens only if solution not device!)
 				//
-				if(strRes.Length!=0 && strRes[0]=='\\')
+				if(strRes.Length!=0 && strRes[0]=='/')
 				{
 					strRes=strRes.Substring(1);
 				}
@@ -338,18 +338,18 @@ namespace UnitTestMonitor
 				//	Cut off common part and insert ..\ instead (from target)
 				//
 				string strRes=targetPath.Substring(((string)solutionPathParts[idx-1]).Length);
-				//	remove hanging '\' in front
+				//	remove hanging '/' in front
 				//
-				if(strRes.Length!=0 && strRes[0]=='\\')
+				if(strRes.Length!=0 && strRes[0]=='/')
 				{
 					strRes=strRes.Substring(1);
 				}
-				//	Insert ..\ for each remaining solution path part
+				//	Insert ../ for each remaining solution path part
 				//
 				length=solutionPathParts.Count-idx;
 				for(int i=0; i<length; i++)
 				{
-					strRes=Path.Combine("..\\", strRes);
+					strRes=Path.Combine("..", strRes);
 				}
 				return strRes;
 			}
