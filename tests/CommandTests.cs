@@ -17,7 +17,7 @@ public class CommandTests
 	/// Answers the next message box with Yes; the session's own closer, which answers No, waits
 	/// meanwhile.
 	/// </summary>
-	static IDisposable yes(AddinSession session)
+	internal static IDisposable yes(AddinSession session)
 	{
 		Timer closer = (Timer)typeof(AddinSession).GetField("m_messageCloser", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(session);
 		closer.Stop();
@@ -91,16 +91,25 @@ public class CommandTests
 	}
 
 	/// <summary>
-	/// Setup.sln holds only a setup project, a kind the add-in does not support.
+	/// Setup.sln holds only a setup project, a kind the add-in does not support; App holds one
+	/// beside its supported projects.
 	/// </summary>
 	[Fact]
-	public void NoCommandsAvailableExplainsAnUnsupportedSolution()
+	public void NoCommandsAvailableExplainsAnUnsupportedSolutionOrProject()
 	{
 		using (AddinSession session = new AddinSession("Setup"))
 		{
 			session.exec("EnableAnyUnit");
 			session.exec("NoCommandsAvailable");
 			Assert.Equal(new object[] { "AnyUnit can not apply any command to this item because this solution does not have any supported projects." },
+				session.messages.ToArray());
+		}
+		using (AddinSession session = new AddinSession("App"))
+		{
+			session.exec("EnableAnyUnit");
+			session.select("Setup");
+			session.exec("NoCommandsAvailable");
+			Assert.Equal(new object[] { "AnyUnit can not apply any command to this item because this project type is not supported." },
 				session.messages.ToArray());
 		}
 	}

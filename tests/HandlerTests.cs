@@ -36,6 +36,31 @@ public class HandlerTests
 	}
 
 	/// <summary>
+	/// Renaming the project under test Calc points its test projects at its new unique name, saved
+	/// with them; removing it, answered Yes, removes its test projects from the solution and the
+	/// test sets.
+	/// </summary>
+	[Fact]
+	public void ATestedProjectRenamedOrRemovedTakesItsTestProjectsAlong()
+	{
+		using (AddinSession session = new AddinSession("Runs"))
+		{
+			EnvDTE.Project calc = session.project("Calc");
+			calc.Name = "Calculator";
+			session.host.executeCommand("File.SaveAll");
+			Assert.Equal("Calc\\Calculator.vcproj", session.project("CppTests").Globals["utm.projectUnderTest"]);
+			Assert.Contains("utm.projectUnderTest=\"Calc\\Calculator.vcproj\"", File.ReadAllText(Path.Combine(session.dir, "CsTests", "CsTests.csproj")));
+
+			using (CommandTests.yes(session))
+				session.host.dte.Solution.Remove(calc);
+			Assert.Equal(0, session.host.dte.Solution.Projects.Count);
+			foreach (TestSet set in session.get<TestRunner>().testSetCollection.testSets)
+				Assert.True(set.isEmpty, set.name);
+			Assert.Empty(session.messages);
+		}
+	}
+
+	/// <summary>
 	/// The pane's Add Test Set: a name and description entered are added (disabled); a duplicate
 	/// name is refused and the dialog stays open; Cancel adds nothing.
 	/// </summary>

@@ -278,22 +278,20 @@ namespace UnitTestMonitor
 				// check if this project was tested
 				// get paths
 				string targetPath = project.UniqueName.Substring(0, project.UniqueName.LastIndexOf('\\'));
-				int indexfilename = oldFullName.LastIndexOf('\\');
-				// Keeps the old file name with its leading backslash and puts it on the new
-				// project's directory, so oldPath is the project's previous unique name. If
-				// oldFullName has no backslash, indexfilename is -1 and Substring throws, which
-				// lands in the catch below.
+				int indexfilename = oldFullName.LastIndexOf('/')+1;
+				// Puts the old file name on the new project's directory after the IDE's backslash,
+				// so oldPath is the project's previous unique name.
 				string targetFile = oldFullName.Substring(indexfilename, oldFullName.Length - indexfilename);
-				string oldPath =  targetPath + targetFile;
+				string oldPath =  targetPath + "\\" + targetFile;
 
 				Tracer.debug("Project renamed: "+project.UniqueName+" <- "+oldPath);
 
 				// reset all test projects pointing to the old renamed project
 				TestProjectHelper.updateTestProjectsCache();
-				if (TestProjectHelper.hasTestProjects(oldPath))
+				ArrayList projectsUnderTest = TestProjectHelper.getTestProjects(project, oldPath);
+				if (projectsUnderTest.Count != 0)
 				{
 					Tracer.debug("Resetting test projects for renamed project: "+oldPath+"...");
-					ArrayList projectsUnderTest = TestProjectHelper.getTestProjects(project, oldPath);
 					
 					foreach (Project projectUnderTest in projectsUnderTest)
 					{

@@ -218,6 +218,7 @@ namespace Studio
 		public void raiseAfterClosing() { if (AfterClosing != null) AfterClosing(); }
 		public void raiseProjectAdded(ProjectModel p) { if (ProjectAdded != null) ProjectAdded((EnvDTE.Project) p.proxy); }
 		public void raiseProjectRemoved(ProjectModel p) { if (ProjectRemoved != null) ProjectRemoved((EnvDTE.Project) p.proxy); }
+		public void raiseProjectRenamed(ProjectModel p, string oldName) { if (ProjectRenamed != null) ProjectRenamed((EnvDTE.Project) p.proxy, oldName); }
 	}
 
 	public class BuildEventsModel : Model

@@ -41,23 +41,37 @@ namespace Studio
 		}
 
 		/// <summary>
-		/// The project a .sln line names, by the file's kind; null for kinds the stand-in does not read.
+		/// The project a .sln line names, by the file's kind; kinds the stand-in does not read are
+		/// listed by name, file and kind alone.
 		/// </summary>
-		public static ProjectModel load(SolutionModel solution, string kind, string fullName, string guid)
+		public static ProjectModel load(SolutionModel solution, string kind, string name, string fullName, string guid)
 		{
 			string ext = Path.GetExtension(fullName).ToLower();
 			if (ext == ".csproj" || ext == ".vbproj")
 				return new MsBuildProjectModel(solution, ext == ".csproj" ? CSHARP_KIND : VB_KIND, fullName, guid);
 			if (ext == ".vcproj")
 				return new VcProjectModel(solution, fullName, guid);
-			return null;
+			return new OtherProjectModel(solution, kind, name, fullName, guid);
 		}
 
 		#region served members
+		/// <summary>
+		/// Setting it renames the project file in its folder and raises ProjectRenamed with the old
+		/// full name, as the IDE does.
+		/// </summary>
 		public string Name
 		{
 			get { return m_name; }
-			set { m_name = value; }
+			set
+			{
+				string oldFullName = m_fullName;
+				m_fullName = Path.Combine(directory, value + Path.GetExtension(oldFullName));
+				File.Move(oldFullName, m_fullName);
+				m_name = value;
+				m_isDirty = true;
+				m_solution.IsDirty = true;
+				m_solution.DTE.Events.solutionEvents.raiseProjectRenamed(this, oldFullName);
+			}
 		}
 
 		public string FullName { get { return m_fullName; } }
@@ -133,6 +147,23 @@ namespace Studio
 		}
 
 		protected abstract void save();
+	}
+
+	/// <summary>
+	/// A project of a kind the stand-in does not read, such as a setup project: its name, file and
+	/// kind as the .sln gives them, and no automation object.
+	/// </summary>
+	public class OtherProjectModel : ProjectModel
+	{
+		public OtherProjectModel(SolutionModel solution, string kind, string name, string fullName, string guid)
+			: base(solution, kind, fullName, guid)
+		{
+			m_name = name;
+		}
+
+		public override object Object { get { return null; } }
+
+		protected override void save() {}
 	}
 
 	public class ProjectItemsModel : ListModel

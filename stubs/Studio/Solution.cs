@@ -65,11 +65,14 @@ namespace Studio
 			set { m_isDirty = !value; }
 		}
 
+		/// <summary>
+		/// Raises ProjectRemoved while the project is still listed, as the IDE does, then removes it.
+		/// </summary>
 		public void Remove(ProjectModel proj)
 		{
+			m_dte.Events.solutionEvents.raiseProjectRemoved(proj);
 			items.Remove(proj);
 			m_isDirty = true;
-			m_dte.Events.solutionEvents.raiseProjectRemoved(proj);
 		}
 
 		public void SaveAs(string fileName)
@@ -115,12 +118,9 @@ namespace Studio
 				Match m = PROJECT_LINE.Match(t);
 				if (m.Success)
 				{
-					current = ProjectModel.load(this, m.Groups[1].Value, Path.Combine(dir, Paths.local(m.Groups[3].Value)), m.Groups[4].Value);
-					if (current != null)
-					{
-						items.Add(current);
-						byGuid[current.guid.ToUpper()] = current;
-					}
+					current = ProjectModel.load(this, m.Groups[1].Value, m.Groups[2].Value, Path.Combine(dir, Paths.local(m.Groups[3].Value)), m.Groups[4].Value);
+					items.Add(current);
+					byGuid[current.guid.ToUpper()] = current;
 					continue;
 				}
 				if (t == "EndProject")

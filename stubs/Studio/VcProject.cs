@@ -79,6 +79,7 @@ namespace Studio
 		protected override void save()
 		{
 			XmlElement root = m_doc.DocumentElement;
+			root.SetAttribute("Name", m_name);
 			foreach (string section in new string[] { "Configurations", "References", "Files", "Globals" })
 				foreach (XmlNode n in root.SelectNodes(section))
 					root.RemoveChild(n);

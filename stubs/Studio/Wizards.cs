@@ -43,7 +43,7 @@ namespace Studio
 			string guid = "{" + Guid.NewGuid().ToString().ToUpper() + "}";
 			Directory.CreateDirectory(dir);
 			File.WriteAllText(file, String.Format(ext == ".vcproj" ? VCPROJ : MSBUILD_PROJ, projectName, guid));
-			addProject(ProjectModel.load(this, kind, file, guid));
+			addProject(ProjectModel.load(this, kind, projectName, file, guid));
 			return null;
 		}
 	}
