@@ -95,6 +95,37 @@ public class RunTests
 	}
 
 	/// <summary>
+	/// The pane's Stop, clicked while the first of the two test projects builds, ends the run before
+	/// any test project runs.
+	/// </summary>
+	[Fact]
+	public void StopDuringTheBuildsEndsTheRunBeforeAnyTestProjectRuns()
+	{
+		using (AddinSession session = runs())
+		using (Timer timer = new Timer())
+		{
+			PaneUser pane = new PaneUser(session);
+			Button run = (Button) pane.control(typeof(Button), "Run"), stop = (Button) pane.control(typeof(Button), "Stop");
+			timer.Interval = 50;
+			timer.Tick += delegate
+			{
+				if (!stop.Enabled)
+					return;
+				timer.Stop();
+				stop.PerformClick();
+			};
+			timer.Start();
+			run.PerformClick();
+
+			Assert.Contains("Build started: Project: CsTests", session.host.outputText("Build"));
+			Assert.DoesNotContain("Executed", session.host.outputText("Build"));
+			Assert.Equal("", dump(pane.tree.Nodes["Unit"]));
+			Assert.Equal("Test Execution Canceled.", pane.control(typeof(Label), null).Text);
+			Assert.True(run.Enabled);
+		}
+	}
+
+	/// <summary>
 	/// Run Solution Tests, Run Tests and Run Project Tests show each test project's result under the
 	/// pane's context results; the generic runner judges by the exit code alone.
 	/// </summary>

@@ -71,6 +71,8 @@ namespace UnitTestMonitor
 				o_runnerToolWindow.ProgressPercentage = 0;
 				o_runnerToolWindow.ProgressSuccessful = true;
 				o_runnerToolWindow.StatusText = "Tests Stopped.";
+				// Leaving run mode ends a run before its next test project starts.
+				((UTMConfiguration)m_addin_objects[typeof(UTMConfiguration)]).inTestRunMode = false;
 			}
 			catch(Exception e)
 			{

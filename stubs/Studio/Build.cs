@@ -205,6 +205,9 @@ namespace Studio
 			p.Start();
 			p.BeginOutputReadLine();
 			p.BeginErrorReadLine();
+			// The IDE's window stays responsive while a build is awaited.
+			while (!p.WaitForExit(50))
+				System.Windows.Forms.Application.DoEvents();
 			p.WaitForExit();
 			return p.ExitCode;
 		}
