@@ -89,9 +89,9 @@ namespace AnyUnitCppCOMUI
             System.Threading.Monitor.Enter(this);
             try
             {
-                // If no helper matches, the loop ends and nothing changes, and the connection
-                // point stays open.
-                int nEventSinkCount = m_aEventSinkHelpers.Count;
+                // If no helper matches, or no list is kept yet, the loop ends and nothing changes,
+                // and the connection point stays open.
+                int nEventSinkCount = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
                 for (int nEventSinkIndex = 0; nEventSinkIndex < nEventSinkCount; nEventSinkIndex++)
                 {
                     _ITestRunnerPaneEvents_SinkHelper tmpSinkHelper = (_ITestRunnerPaneEvents_SinkHelper)m_aEventSinkHelpers[nEventSinkIndex];
@@ -169,7 +169,7 @@ namespace AnyUnitCppCOMUI
             System.Threading.Monitor.Enter(this);
             try
             {
-                int nEventSinkCount = m_aEventSinkHelpers.Count;
+                int nEventSinkCount = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
                 for (int nEventSinkIndex = 0; nEventSinkIndex < nEventSinkCount; nEventSinkIndex++)
                 {
                     _ITestRunnerPaneEvents_SinkHelper tmpSinkHelper = (_ITestRunnerPaneEvents_SinkHelper)m_aEventSinkHelpers[nEventSinkIndex];
@@ -226,7 +226,7 @@ namespace AnyUnitCppCOMUI
             System.Threading.Monitor.Enter(this);
             try
             {
-                int nEventSinkCount = m_aEventSinkHelpers.Count;
+                int nEventSinkCount = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
                 for (int nEventSinkIndex = 0; nEventSinkIndex < nEventSinkCount; nEventSinkIndex++)
                 {
                     _ITestRunnerPaneEvents_SinkHelper tmpSinkHelper = (_ITestRunnerPaneEvents_SinkHelper)m_aEventSinkHelpers[nEventSinkIndex];
@@ -283,7 +283,7 @@ namespace AnyUnitCppCOMUI
             System.Threading.Monitor.Enter(this);
             try
             {
-                int nEventSinkCount = m_aEventSinkHelpers.Count;
+                int nEventSinkCount = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
                 for (int nEventSinkIndex = 0; nEventSinkIndex < nEventSinkCount; nEventSinkIndex++)
                 {
                     _ITestRunnerPaneEvents_SinkHelper tmpSinkHelper = (_ITestRunnerPaneEvents_SinkHelper)m_aEventSinkHelpers[nEventSinkIndex];
@@ -340,7 +340,7 @@ namespace AnyUnitCppCOMUI
             System.Threading.Monitor.Enter(this);
             try
             {
-                int nEventSinkCount = m_aEventSinkHelpers.Count;
+                int nEventSinkCount = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
                 for (int nEventSinkIndex = 0; nEventSinkIndex < nEventSinkCount; nEventSinkIndex++)
                 {
                     _ITestRunnerPaneEvents_SinkHelper tmpSinkHelper = (_ITestRunnerPaneEvents_SinkHelper)m_aEventSinkHelpers[nEventSinkIndex];
@@ -397,7 +397,7 @@ namespace AnyUnitCppCOMUI
             System.Threading.Monitor.Enter(this);
             try
             {
-                int nEventSinkCount = m_aEventSinkHelpers.Count;
+                int nEventSinkCount = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
                 for (int nEventSinkIndex = 0; nEventSinkIndex < nEventSinkCount; nEventSinkIndex++)
                 {
                     _ITestRunnerPaneEvents_SinkHelper tmpSinkHelper = (_ITestRunnerPaneEvents_SinkHelper)m_aEventSinkHelpers[nEventSinkIndex];
@@ -454,7 +454,7 @@ namespace AnyUnitCppCOMUI
             System.Threading.Monitor.Enter(this);
             try
             {
-                int nEventSinkCount = m_aEventSinkHelpers.Count;
+                int nEventSinkCount = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
                 for (int nEventSinkIndex = 0; nEventSinkIndex < nEventSinkCount; nEventSinkIndex++)
                 {
                     _ITestRunnerPaneEvents_SinkHelper tmpSinkHelper = (_ITestRunnerPaneEvents_SinkHelper)m_aEventSinkHelpers[nEventSinkIndex];
@@ -511,7 +511,7 @@ namespace AnyUnitCppCOMUI
             System.Threading.Monitor.Enter(this);
             try
             {
-                int nEventSinkCount = m_aEventSinkHelpers.Count;
+                int nEventSinkCount = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
                 for (int nEventSinkIndex = 0; nEventSinkIndex < nEventSinkCount; nEventSinkIndex++)
                 {
                     _ITestRunnerPaneEvents_SinkHelper tmpSinkHelper = (_ITestRunnerPaneEvents_SinkHelper)m_aEventSinkHelpers[nEventSinkIndex];
@@ -568,7 +568,7 @@ namespace AnyUnitCppCOMUI
             System.Threading.Monitor.Enter(this);
             try
             {
-                int nEventSinkCount = m_aEventSinkHelpers.Count;
+                int nEventSinkCount = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
                 for (int nEventSinkIndex = 0; nEventSinkIndex < nEventSinkCount; nEventSinkIndex++)
                 {
                     _ITestRunnerPaneEvents_SinkHelper tmpSinkHelper = (_ITestRunnerPaneEvents_SinkHelper)m_aEventSinkHelpers[nEventSinkIndex];
@@ -625,7 +625,7 @@ namespace AnyUnitCppCOMUI
             System.Threading.Monitor.Enter(this);
             try
             {
-                int nEventSinkCount = m_aEventSinkHelpers.Count;
+                int nEventSinkCount = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
                 for (int nEventSinkIndex = 0; nEventSinkIndex < nEventSinkCount; nEventSinkIndex++)
                 {
                     _ITestRunnerPaneEvents_SinkHelper tmpSinkHelper = (_ITestRunnerPaneEvents_SinkHelper)m_aEventSinkHelpers[nEventSinkIndex];
@@ -682,7 +682,7 @@ namespace AnyUnitCppCOMUI
             System.Threading.Monitor.Enter(this);
             try
             {
-                int nEventSinkCount = m_aEventSinkHelpers.Count;
+                int nEventSinkCount = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
                 for (int nEventSinkIndex = 0; nEventSinkIndex < nEventSinkCount; nEventSinkIndex++)
                 {
                     _ITestRunnerPaneEvents_SinkHelper tmpSinkHelper = (_ITestRunnerPaneEvents_SinkHelper)m_aEventSinkHelpers[nEventSinkIndex];
@@ -739,7 +739,7 @@ namespace AnyUnitCppCOMUI
             System.Threading.Monitor.Enter(this);
             try
             {
-                int nEventSinkCount = m_aEventSinkHelpers.Count;
+                int nEventSinkCount = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
                 for (int nEventSinkIndex = 0; nEventSinkIndex < nEventSinkCount; nEventSinkIndex++)
                 {
                     _ITestRunnerPaneEvents_SinkHelper tmpSinkHelper = (_ITestRunnerPaneEvents_SinkHelper)m_aEventSinkHelpers[nEventSinkIndex];
@@ -796,7 +796,7 @@ namespace AnyUnitCppCOMUI
             System.Threading.Monitor.Enter(this);
             try
             {
-                int nEventSinkCount = m_aEventSinkHelpers.Count;
+                int nEventSinkCount = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
                 for (int nEventSinkIndex = 0; nEventSinkIndex < nEventSinkCount; nEventSinkIndex++)
                 {
                     _ITestRunnerPaneEvents_SinkHelper tmpSinkHelper = (_ITestRunnerPaneEvents_SinkHelper)m_aEventSinkHelpers[nEventSinkIndex];
@@ -853,7 +853,7 @@ namespace AnyUnitCppCOMUI
             System.Threading.Monitor.Enter(this);
             try
             {
-                int nEventSinkCount = m_aEventSinkHelpers.Count;
+                int nEventSinkCount = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
                 for (int nEventSinkIndex = 0; nEventSinkIndex < nEventSinkCount; nEventSinkIndex++)
                 {
                     _ITestRunnerPaneEvents_SinkHelper tmpSinkHelper = (_ITestRunnerPaneEvents_SinkHelper)m_aEventSinkHelpers[nEventSinkIndex];
@@ -910,7 +910,7 @@ namespace AnyUnitCppCOMUI
             System.Threading.Monitor.Enter(this);
             try
             {
-                int nEventSinkCount = m_aEventSinkHelpers.Count;
+                int nEventSinkCount = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
                 for (int nEventSinkIndex = 0; nEventSinkIndex < nEventSinkCount; nEventSinkIndex++)
                 {
                     _ITestRunnerPaneEvents_SinkHelper tmpSinkHelper = (_ITestRunnerPaneEvents_SinkHelper)m_aEventSinkHelpers[nEventSinkIndex];
@@ -967,7 +967,7 @@ namespace AnyUnitCppCOMUI
             System.Threading.Monitor.Enter(this);
             try
             {
-                int nEventSinkCount = m_aEventSinkHelpers.Count;
+                int nEventSinkCount = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
                 for (int nEventSinkIndex = 0; nEventSinkIndex < nEventSinkCount; nEventSinkIndex++)
                 {
                     _ITestRunnerPaneEvents_SinkHelper tmpSinkHelper = (_ITestRunnerPaneEvents_SinkHelper)m_aEventSinkHelpers[nEventSinkIndex];
@@ -1024,7 +1024,7 @@ namespace AnyUnitCppCOMUI
             System.Threading.Monitor.Enter(this);
             try
             {
-                int nEventSinkCount = m_aEventSinkHelpers.Count;
+                int nEventSinkCount = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
                 for (int nEventSinkIndex = 0; nEventSinkIndex < nEventSinkCount; nEventSinkIndex++)
                 {
                     _ITestRunnerPaneEvents_SinkHelper tmpSinkHelper = (_ITestRunnerPaneEvents_SinkHelper)m_aEventSinkHelpers[nEventSinkIndex];
@@ -1081,7 +1081,7 @@ namespace AnyUnitCppCOMUI
             System.Threading.Monitor.Enter(this);
             try
             {
-                int nEventSinkCount = m_aEventSinkHelpers.Count;
+                int nEventSinkCount = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
                 for (int nEventSinkIndex = 0; nEventSinkIndex < nEventSinkCount; nEventSinkIndex++)
                 {
                     _ITestRunnerPaneEvents_SinkHelper tmpSinkHelper = (_ITestRunnerPaneEvents_SinkHelper)m_aEventSinkHelpers[nEventSinkIndex];
@@ -1138,7 +1138,7 @@ namespace AnyUnitCppCOMUI
             System.Threading.Monitor.Enter(this);
             try
             {
-                int nEventSinkCount = m_aEventSinkHelpers.Count;
+                int nEventSinkCount = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
                 for (int nEventSinkIndex = 0; nEventSinkIndex < nEventSinkCount; nEventSinkIndex++)
                 {
                     _ITestRunnerPaneEvents_SinkHelper tmpSinkHelper = (_ITestRunnerPaneEvents_SinkHelper)m_aEventSinkHelpers[nEventSinkIndex];
@@ -1195,7 +1195,7 @@ namespace AnyUnitCppCOMUI
             System.Threading.Monitor.Enter(this);
             try
             {
-                int nEventSinkCount = m_aEventSinkHelpers.Count;
+                int nEventSinkCount = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
                 for (int nEventSinkIndex = 0; nEventSinkIndex < nEventSinkCount; nEventSinkIndex++)
                 {
                     _ITestRunnerPaneEvents_SinkHelper tmpSinkHelper = (_ITestRunnerPaneEvents_SinkHelper)m_aEventSinkHelpers[nEventSinkIndex];
@@ -1252,7 +1252,7 @@ namespace AnyUnitCppCOMUI
             System.Threading.Monitor.Enter(this);
             try
             {
-                int nEventSinkCount = m_aEventSinkHelpers.Count;
+                int nEventSinkCount = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
                 for (int nEventSinkIndex = 0; nEventSinkIndex < nEventSinkCount; nEventSinkIndex++)
                 {
                     _ITestRunnerPaneEvents_SinkHelper tmpSinkHelper = (_ITestRunnerPaneEvents_SinkHelper)m_aEventSinkHelpers[nEventSinkIndex];
