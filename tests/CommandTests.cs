@@ -181,6 +181,30 @@ public class CommandTests
 	}
 
 	/// <summary>
+	/// Add Test Case on CsLib, whose test project is VbLib, with the Class View active: its
+	/// selection is no text, so the dialog opens with the bare prefix as the case name.
+	/// </summary>
+	[Fact]
+	public void AddTestCaseOpensFromTheClassView()
+	{
+		using (AddinSession session = new AddinSession("App"))
+		{
+			session.exec("EnableAnyUnit");
+			Project tests = session.project("VbLib");
+			tests.Globals["utm.layout"] = "VBNUnit";
+			tests.Globals["utm.suite"] = "TestLib";
+			tests.Globals["utm.projectUnderTest"] = session.select("CsLib").UniqueName;
+			session.host.dte.Windows.Item(Studio.WindowsModel.CLASS_VIEW).Activate();
+			string name = null;
+			using (AddinSession.answer("AddTestCaseForm",
+				delegate(Form form) { name = AddinSession.find(form, "testCaseNameTextBox").Text; }, "cancel_button"))
+				session.exec("AddTestCase");
+			Assert.Equal(session.configuration.solutionConfiguration.unitTestSection.testcasePrefix, name);
+			Assert.Empty(session.messages);
+		}
+	}
+
+	/// <summary>
 	/// Clicks the Layout Configuration form's Add and picks the folder in the folder dialog.
 	/// </summary>
 	static void addFolder(Form form, string folder)

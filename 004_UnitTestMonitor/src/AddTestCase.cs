@@ -109,9 +109,14 @@ namespace UnitTestMonitor
 			}
 			else  
 			{
-				// detect from the selected code element 
+				// detect from the selected code element; only a code window's selection is a text
+				// selection, so the Class View and Object Browser keep the bare prefix
 				if (m_env.inClassViewWindow || m_env.inCodeWindow || m_env.inObjectBrowserWindow )
-					defaultTestCaseName = generateTestCaseName((EnvDTE.TextSelection)m_env.appObject.ActiveWindow.Selection);
+				{
+					EnvDTE.TextSelection selection = m_env.appObject.ActiveWindow.Selection as EnvDTE.TextSelection;
+					if (selection != null)
+						defaultTestCaseName = generateTestCaseName(selection);
+				}
 
 				// show all test projects 
 				ArrayList allTestProjects = TestProjectHelper.getTestProjects(m_env.currentSolution, selectedProject);
