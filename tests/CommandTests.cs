@@ -205,6 +205,22 @@ public class CommandTests
 	}
 
 	/// <summary>
+	/// A command the add-in's toolbar adds by its full name is registered under that name, and
+	/// found there by the toolbar of a later session.
+	/// </summary>
+	[Fact]
+	public void ToolBarRegistersACommandUnderItsFullName()
+	{
+		using (AddinSession session = new AddinSession("App"))
+		{
+			StudioEnvironment env = session.configuration.studioEnvironment;
+			new UnitTestMonitor.ToolBar(env, "Extra").addCommand(AddinSession.ADDIN_NAME + ".Extra", "Extra", "Extra", 1);
+			Assert.NotNull(session.host.dte.Commands.Item(AddinSession.ADDIN_NAME + ".Extra", -1));
+			new UnitTestMonitor.ToolBar(env, "Extra").addCommand(AddinSession.ADDIN_NAME + ".Extra", "Extra", "Extra", 1);
+		}
+	}
+
+	/// <summary>
 	/// Clicks the Layout Configuration form's Add and picks the folder in the folder dialog.
 	/// </summary>
 	static void addFolder(Form form, string folder)

@@ -65,9 +65,10 @@ namespace UnitTestMonitor
 			object[] contextUIGUIDs = new object[] { };
 			EnvDTE.Command command = null;
 			// A command registered in an earlier session is reused instead of registered again,
-			// because adding a named command that already exists fails.
+			// because adding a named command that already exists fails. name is the full name;
+			// the IDE prefixes the short name it is given with the add-in's name.
 			if (!isCommandInstalled(name,out command))
-				command = m_env.appObject.Commands.AddNamedCommand(m_env.addIn,name, buttonText,
+				command = m_env.appObject.Commands.AddNamedCommand(m_env.addIn,name.Substring(m_env.addInName.Length + 1), buttonText,
 					toolTip,true,bitmapId,ref contextUIGUIDs,0);
                         
 			// The cast assumes the control the command creates is a button; the new button goes at
