@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.IO;
 using System.Windows.Forms;
 using EnvDTE;
 using Xunit;
@@ -114,6 +115,48 @@ public class DialogTests
 			Assert.Equal(1, asked);
 			Assert.Null(Application.OpenForms["SolutionConfigurationForm"]);
 			Assert.Contains("is not available", (string)session.messages[0]);
+		}
+	}
+
+	/// <summary>
+	/// Add Test Suite on the test project VbLib: a suite name typed and accepted with Enter, focus
+	/// still in the name box, names the suite made.
+	/// </summary>
+	[Fact]
+	public void AddTestSuiteTakesTheNameTypedLast()
+	{
+		using (AddinSession session = new AddinSession("App"))
+		{
+			Project tests = open(session);
+			using (AddinSession.answer("AddTestSuiteDialog", delegate(Form form)
+				{
+					AddinSession.find(form, "m_suiteName").Focus();
+					AddinSession.find(form, "m_suiteName").Text = "TestTyped";
+				}, "ok_button"))
+				session.exec("AddTestSuite");
+			Assert.Equal("TestTyped", tests.Globals["utm.suite"]);
+			Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(tests.FullName), "TestTyped.vb")));
+		}
+	}
+
+	/// <summary>
+	/// Add Test Suite on CsLib, whose only test project VbLib is a legacy one (left out of the
+	/// list): the dialog opens, with nothing to add to.
+	/// </summary>
+	[Fact]
+	public void AddTestSuiteOpensWithNoTestProjectToList()
+	{
+		using (AddinSession session = new AddinSession("App"))
+		{
+			Project tests = open(session);
+			tests.Globals["utm.layout"] = UnitTestMonitor.TestProjectHelper.LEGACY_TEST_PROJECT_LAYOUT;
+			tests.Globals["utm.projectUnderTest"] = session.select("CsLib").UniqueName;
+			bool okEnabled = true;
+			using (AddinSession.answer("AddTestSuiteDialog",
+				delegate(Form form) { okEnabled = AddinSession.find(form, "ok_button").Enabled; }, "cancel_button"))
+				session.exec("AddTestSuite");
+			Assert.Empty(session.messages);
+			Assert.False(okEnabled);
 		}
 	}
 }

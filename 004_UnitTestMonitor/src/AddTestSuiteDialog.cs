@@ -66,11 +66,16 @@ namespace UnitTestMonitor {
 					m_layouts.Items.Add(layout);
 				}
 
-				string tstPrName = this.m_projects.SelectedItem.ToString();
-				Project tstPr = Dalvelix.VsSolutionHelper.getProjectByName(m_conf.studioEnvironment.currentSolution, tstPrName);
-				if (tstPr != null) {
-					setTestProjectLayout(tstPr);
+				// With no test project listed nothing is selected: there is no layout to start from,
+				// and no suite can be added, so OK and From Code stay disabled.
+				if (this.m_projects.SelectedItem != null) {
+					string tstPrName = this.m_projects.SelectedItem.ToString();
+					Project tstPr = Dalvelix.VsSolutionHelper.getProjectByName(m_conf.studioEnvironment.currentSolution, tstPrName);
+					if (tstPr != null) {
+						setTestProjectLayout(tstPr);
+					}
 				}
+				this.ok_button.Enabled = this.fromCodeButton.Enabled = (this.m_projects.SelectedItem != null);
 				// Disable remove button
 				this.remove_button.Enabled = false;
 		}
@@ -367,6 +372,8 @@ namespace UnitTestMonitor {
 		/// </summary>
 		private void ok_button_Click(object sender, System.EventArgs e) {
 			if (!m_in_control) {
+				// Enter accepts without focus leaving the name box, so the name is taken here too.
+				m_suite.name = this.m_suiteName.Text;
 				this.DialogResult = DialogResult.OK;
 				this.Close();
 			} else {
@@ -551,7 +558,7 @@ namespace UnitTestMonitor {
  		}
 
 		/// <summary>
-		/// m_suite.name follows the text box only once focus leaves it.
+		/// m_suite.name follows the text box once focus leaves it, and when OK accepts.
 		/// </summary>
 		private void suiteName_Leave(object sender, System.EventArgs e) {
 			m_suite.name = this.m_suiteName.Text;
