@@ -247,7 +247,7 @@ namespace UnitTestMonitor
         }
         /// <summary>
         /// Returns true only after the user agrees and the existing project has been removed from
-        /// the solution and its .vcproj file deleted.
+        /// the solution and its .vcproj or .csproj file deleted.
         /// </summary>
         private bool doOverwrite(string testProjectName, string testProjectDir, string projectUnderTestName)
         {
@@ -267,16 +267,24 @@ namespace UnitTestMonitor
             {
                 // complete overwrite of existing test project
                 TestProjectHelper.overwritingExistingTestProject = true;
-                // Only the .vcproj file is deleted, although checkTestProject also treats an
-                // existing .csproj as a conflict.
+                // Both project files checkTestProject treats as a conflict are deleted.
                 string testProjectFile = fullTestProjectPath(testProjectName, testProjectDir, "vcproj");
+                string csTestProjectFile = fullTestProjectPath(testProjectName, testProjectDir, "csproj");
 
-                Project testProject = VsSolutionHelper.getProjectByName(m_env.currentSolution, testProjectName);
-                if (testProject != null)
-                    m_env.appObject.Solution.Remove( testProject);
-                if ( File.Exists(testProjectFile))
-                    File.Delete( testProjectFile );
-                TestProjectHelper.overwritingExistingTestProject = false;
+                try
+                {
+                    Project testProject = VsSolutionHelper.getProjectByName(m_env.currentSolution, testProjectName);
+                    if (testProject != null)
+                        m_env.appObject.Solution.Remove( testProject);
+                    if ( File.Exists(testProjectFile))
+                        File.Delete( testProjectFile );
+                    if ( File.Exists(csTestProjectFile))
+                        File.Delete( csTestProjectFile );
+                }
+                finally
+                {
+                    TestProjectHelper.overwritingExistingTestProject = false;
+                }
                 return true;
             }
             else 
