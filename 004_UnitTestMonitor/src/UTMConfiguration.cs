@@ -199,6 +199,7 @@ namespace UnitTestMonitor
 				if (cppFormMachine!=null)
 				{
 					object value = cppFormMachine.GetValue(name);
+					cppFormMachine.Close();
 					if (value!=null)
 					{
 						// Only a value whose text is exactly "1" counts as true; a missing key or
@@ -313,17 +314,18 @@ namespace UnitTestMonitor
 					{
 						string nunitconsole = nunit.GetValue(NUNIT_CONSOLE_PATH) as string;
 						string nunitargs = nunit.GetValue(NUNIT_ARGS) as string;
+						nunit.Close();
 						// Missing NUnit values become empty attributes, so the returned XML always
 						// has both elements.
 						if (nunitconsole==null) 
 							nunitconsole="";
 						if (nunitargs==null) 
 							nunitargs="";
-						// Values are concatenated without escaping, so a quote or angle bracket in
-						// a path or argument gives invalid XML.
+						// Values are escaped, so a quote, ampersand or angle bracket in a path or
+						// argument keeps the XML valid.
 						string response = "<configuration name=\""+runnerName+"\">";
-						response+="<nunit_console value=\""+nunitconsole+"\"/>";
-						response+="<nunit_args value=\""+nunitargs+"\"/>";
+						response+="<nunit_console value=\""+System.Security.SecurityElement.Escape(nunitconsole)+"\"/>";
+						response+="<nunit_args value=\""+System.Security.SecurityElement.Escape(nunitargs)+"\"/>";
 						response+="</configuration>";
 						return response;
 					}
@@ -334,10 +336,11 @@ namespace UnitTestMonitor
 					if (cppunit!=null)
 					{
 						string cppunitxml = cppunit.GetValue(CPPUNIT_XML) as string;
+						cppunit.Close();
 						// Unlike the NUnit case, a missing value is not replaced, and null
 						// concatenates as an empty string.
 						string response = "<configuration name=\""+runnerName+"\">";
-						response+="<cppunit_xml value=\""+cppunitxml+"\"/>";
+						response+="<cppunit_xml value=\""+System.Security.SecurityElement.Escape(cppunitxml)+"\"/>";
 						response+="</configuration>";
 						return response;
 					}
@@ -362,7 +365,9 @@ namespace UnitTestMonitor
 					RegistryKey cppKey = current.OpenSubKey(CPP_SETTINGS);
 					if (cppKey!=null)
 					{
+						RegistryKey settingsKey = cppKey;
 						cppKey = cppKey.OpenSubKey(ADDITIONAL_TEMPL_DIRS);
+						settingsKey.Close();
 						if (cppKey!=null)
 						{
 							// Every value under the key is taken as one directory, whatever its
@@ -371,6 +376,7 @@ namespace UnitTestMonitor
 							ArrayList dirList = new ArrayList();
 							foreach(string valueName in valueNames)
 								dirList.Add(cppKey.GetValue(valueName).ToString());
+							cppKey.Close();
 							return dirList.ToArray(typeof(string)) as string[];
 						}
 					}	
