@@ -165,6 +165,7 @@ namespace UnitTestMonitor
 				TestProjectHelper.addTestSuite(test_suite_project, si.name);
 				break;
 			}
+			dlg.Dispose();
 			return true;
 		}
 	}

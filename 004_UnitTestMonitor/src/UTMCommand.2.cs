@@ -238,6 +238,7 @@ namespace UnitTestMonitor
 			// modal, so that project stays the one being edited until the dialog closes.
 			SetProjectsUnderTestForm form = new SetProjectsUnderTestForm(m_conf, m_env.currentProject);
 			DialogResult res = form.ShowDialog();
+			form.Dispose();
 
 			// Only Cancel counts as failure; any other dialog result, including closing the window
 			// another way that yields a different result, is reported as success.
@@ -366,6 +367,7 @@ namespace UnitTestMonitor
 				TestProjectHelper.setTestRunnerName(m_env.currentProject, selectedRunner);
 				Tracer.debug("Set Test Runner:" + selectedRunner + " for project:" + m_env.currentProject.Name);
 			}
+			setTestRunnerDialog.Dispose();
 
 			// Returns true even when the dialog is cancelled, because cancelling is not treated as
 			// a failure here.
@@ -493,6 +495,7 @@ namespace UnitTestMonitor
 			// The dialog result is ignored; the form itself is expected to handle saving, so the
 			// method always returns true.
 			f.ShowDialog();
+			f.Dispose();
 
 			return true;
 		}

@@ -66,6 +66,7 @@ namespace UnitTestMonitor
             aboutForm.registeredOwner = m_conf.registeredOwner;
             aboutForm.registeredOrg = m_conf.registeredOrganization;
             aboutForm.ShowDialog();
+            aboutForm.Dispose();
             return true;
         }
     }
