@@ -455,8 +455,8 @@ namespace Dalvelix
             private const string NOT_SET = "NotSet";
             private const string CONSOLE = "Console";
             private const string WINDOWS = "Windows";
-            private const string MORE_2G = "DontSupportMore2G";
-            private const string NOMORE_2G = "SupportMore2G";
+            private const string MORE_2G = "SupportMore2G";
+            private const string NOMORE_2G = "DontSupportMore2G";
             private const string TERMINAL_AWARE = "TerminalServerAware";
             private const string TERMINAL_UNAWARE = "TerminalServerUnaware";
 
@@ -499,7 +499,7 @@ namespace Dalvelix
                     }
                     if (value == Microsoft.VisualStudio.VCProjectEngine.subSystemOption.subSystemNotSet)
                     {
-                        subsystem = CONSOLE;
+                        subsystem = NOT_SET;
                     }
                     this[SUBSYSTEM] = subsystem;
                 }
