@@ -727,6 +727,7 @@ namespace Dalvelix
             const String AUTO_GENERATE      = "AutoGenerate";
             const String USE_PCH            = "UsePrecompiledHeaders";
             const String NOT_USE            = "NotUsing";
+            const String CREATE_PCH         = "CreatePrecompiledHeaders";
 
             public PrecompiledHeadersSection(Group g)
                 : base(g)
@@ -744,15 +745,19 @@ namespace Dalvelix
                         return pchOption.pchNone;
                     if (str.Equals(USE_PCH))
                         return pchOption.pchUseUsingSpecific;
+                    if (str.Equals(CREATE_PCH))
+                        return pchOption.pchCreateUsingSpecific;
                     return pchOption.pchNone;
                 }
-                // Any value other than pchUseUsingSpecific is stored as
+                // Any value other than pchUseUsingSpecific or pchCreateUsingSpecific is stored as
                 // NotUsing, which the getter maps back to pchNone.
                 set
                 {
                     String str = NOT_USE;
                     if (value == pchOption.pchUseUsingSpecific)
                         str = USE_PCH;
+                    if (value == pchOption.pchCreateUsingSpecific)
+                        str = CREATE_PCH;
                     this[CREATE_USE] = str;
                 }
             }
