@@ -260,9 +260,8 @@ namespace Dalvelix
 				string line = reader.ReadLine();
 				while (line != null)
 				{
-					// Splits on every '=', so a line is loaded only with exactly one '='; values
-					// containing '=' are dropped on load even though save writes them.
-					string[] nameAndVal = line.Split('=');
+					// Splits on the first '=' only, so a value may itself contain '='.
+					string[] nameAndVal = line.Split(new char[] { '=' }, 2);
 					if (nameAndVal.Length == 2)
 					{
 						string name = nameAndVal[0].Trim();
