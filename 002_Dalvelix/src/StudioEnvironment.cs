@@ -120,6 +120,7 @@ public class StudioEnvironment
 			{
 				//Try the current user first 
 				String temporaryStr = openkey.GetValue(STUDIO_INSTALL_DIR_KEY_NAME) as String;
+				openkey.Close();
 				if (temporaryStr != null)
 				{
 					Tracer.detail("StudioEnvironment.getVisualStudioInstallPath(): " + temporaryStr);
@@ -133,6 +134,7 @@ public class StudioEnvironment
 					//Either admin install or per-user install if their 
 					//current user settings aren't to their liking...
 					String temporaryStr = openkey2.GetValue(STUDIO_INSTALL_DIR_KEY_NAME) as String;
+					openkey2.Close();
 					Tracer.detail("StudioEnvironment.getVisualStudioInstallPath(): " + temporaryStr);
 					return temporaryStr;
 			}
@@ -232,7 +234,13 @@ public class StudioEnvironment
 		Microsoft.Win32.RegistryKey aKey = localMachineAddinKey;
 		bool isCurrentUser = true;
 		if (aKey != null)
-			isCurrentUser = aKey.OpenSubKey(m_settingsName) == null;
+		{
+			Microsoft.Win32.RegistryKey settingsKey = aKey.OpenSubKey(m_settingsName);
+			isCurrentUser = settingsKey == null;
+			if (settingsKey != null)
+				settingsKey.Close();
+			aKey.Close();
+		}
 		Tracer.detail("StudioEnvironment.isCurrentUserInstall(): " + isCurrentUser);
 		return isCurrentUser;
 		}
@@ -260,7 +268,10 @@ public class StudioEnvironment
 		Microsoft.Win32.RegistryKey aKey = localMachineAddinKey;
 		string home = null;
 		if (aKey != null)
+		{
 			home = aKey.GetValue("InstallPath") as string;
+			aKey.Close();
+		}
 		Tracer.detail("StudioEnvironment.homeDir(): " + home);
 		return home;
 		}
@@ -470,7 +481,6 @@ public class StudioEnvironment
 				EnvDTE.Project temporary = null;
 				m_projectItem = null; //always obtained from independent model below
 				m_fileCodeModel = null;//always obtained from below...
-				// No step below assigns these three, so they remain null after every call.
 				m_codeElement = null;//always obtained from below...
 				// Runs after the resets, so command-line mode clears the selection and project
 				// item but keeps the previous document, selected item and project.
@@ -489,6 +499,16 @@ public class StudioEnvironment
                                                     temporary = m_document.ProjectItem.ContainingProject;
 						    m_selection = 
 						    m_env.ActiveWindow.Selection as EnvDTE.TextSelection;
+							// The code element is the function at the caret; the IDE throws when there is none.
+							try
+							{
+								m_fileCodeModel = m_projectItem.FileCodeModel;
+								m_codeElement = m_fileCodeModel.CodeElementFromPoint(m_selection.ActivePoint,
+									EnvDTE.vsCMElement.vsCMElementFunction);
+							}
+							catch (Exception)
+							{
+							}
 						}
 				}
 				else
