@@ -164,9 +164,9 @@ namespace Dalvelix
 				return null;
 				
 			// The range A-z also spans the punctuation between Z and a, such as '_', so
-			// "$(My_Var)" counts as a pending token. Unknown tokens are left in place, and the
-			// no-change check stops the loop.
-			Regex r = new Regex(@"\$\([a-zA-z]*\)");
+			// "$(My_Var)" counts as a pending token, and so do names with digits, such as
+			// "$(Var2)". Unknown tokens are left in place, and the no-change check stops the loop.
+			Regex r = new Regex(@"\$\([a-zA-z0-9]*\)");
 				
 			while (r.Match(varValue).Success)
 			{
@@ -244,7 +244,8 @@ namespace Dalvelix
 				{
 					vars[INT_DIR] = c.IntermediateDirectory;
 					vars[OUT_DIR] = c.OutputDirectory;
-					vars[PLATFORM_NAME] = context.project.ConfigurationManager.ActiveConfiguration.PlatformName;
+					// The configuration's name is "Config|Platform", e.g. "Debug|Win32".
+					vars[PLATFORM_NAME] = c.Name.Substring(c.Name.IndexOf('|') + 1);
 				}
 			}
 
@@ -323,19 +324,26 @@ namespace Dalvelix
 			
 			// Assumes HKLM\Software\Microsoft exists; OpenSubKey returns null for a missing key,
 			// so a missing Software key would throw on the second call.
-			MS::RegistryKey key = MS::Registry.LocalMachine.OpenSubKey("Software").OpenSubKey("Microsoft");
+			MS::RegistryKey software = MS::Registry.LocalMachine.OpenSubKey("Software");
+			MS::RegistryKey microsoft = software.OpenSubKey("Microsoft");
+			MS::RegistryKey key = microsoft;
 			
 			if (key != null)
 				key = key.OpenSubKey(".NETFramework");
 				
 			if (key != null)
 			{
-				vars[FRAMEWORK_DIR] = key.GetValue("InstallRoot");
-				vars[FRAMEWORK_SDK_DIR] = key.GetValue("sdkInstallRootv1.1");
+				// An absent value expands to an empty string.
+				vars[FRAMEWORK_DIR] = key.GetValue("InstallRoot", "");
+				vars[FRAMEWORK_SDK_DIR] = key.GetValue("sdkInstallRootv1.1", "");
 				// This is the version of the runtime hosting this code, which is not read from the
 				// registry key.
 				vars[FRAMEWORK_VERSION] = Environment.Version.ToString();
+				key.Close();
 			}
+			if (microsoft != null)
+				microsoft.Close();
+			software.Close();
 			
 			return applyVars(vars, varValue);
 		}
@@ -364,7 +372,7 @@ namespace Dalvelix
 		
 		/// <summary>
 		/// Replaces each $(key) with its value. Null values, including registry values that are
-		/// absent or not strings, are skipped and leave the token in place.
+		/// not strings, are skipped and leave the token in place.
 		/// </summary>
 		private static String applyVars(SortedList vars, String varStr)
 		{
@@ -379,9 +387,8 @@ namespace Dalvelix
 				if (val == null)
 					continue;
 				
-				// For a rooted value the text is cut to start at the first $(key), so anything
-				// before that token is dropped. For example, "x $(SolutionDir)" becomes "C:\sln",
-				// not "x C:\sln".
+				// For a rooted value the replacing starts at the first $(key), and the text
+				// before that token is kept. For example, "x $(SolutionDir)" becomes "x C:\sln".
 				if (!Path.IsPathRooted(val))
 					varStr = r.Replace(varStr, val);
 				else
@@ -389,7 +396,7 @@ namespace Dalvelix
 					int idx = varStr.IndexOf("$(" + key + ")", 0);
 					if (idx != -1)
 					{
-						varStr = r.Replace(varStr.Substring(idx), val);
+						varStr = varStr.Substring(0, idx) + r.Replace(varStr.Substring(idx), val);
 					}
 				}
 			}
