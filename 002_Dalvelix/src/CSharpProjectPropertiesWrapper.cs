@@ -245,11 +245,11 @@ namespace Dalvelix
 		{
 			get
 			{
-				return (prjWebAccessMethod)m_properties.Item("WebAccessMethod").Value;
+				return (prjWebAccessMethod)m_properties.Item("ActiveWebAccessMethod").Value;
 			}
 			set
 			{
-				m_properties.Item("WebAccessMethod").Value = value;
+				m_properties.Item("ActiveWebAccessMethod").Value = value;
 			}
 		}
 		public prjScriptLanguage DefaultClientScript

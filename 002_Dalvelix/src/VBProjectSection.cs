@@ -253,9 +253,9 @@ namespace Dalvelix
 					{ 
 						// If the key is absent and the indexer returns null, Split throws here.
 						string r = this[ "references" ];
-						// Both spaces and semicolons split the list, so paths with spaces are
-						// broken apart, and consecutive separators yield empty entries.
-						return r.Split( new char[]{' ', ';'} );
+						// Semicolons split the list, as for C# projects; consecutive separators
+						// yield empty entries.
+						return r.Split( ';' );
 					}
 				}
 			}

@@ -157,10 +157,10 @@ namespace Dalvelix
 
 		protected void clearControls( Microsoft.VisualStudio.CommandBars.CommandBar cmdBar, string caption )
 		{
-			// Controls are deleted while the collection is being enumerated, so some matching
-			// items may be skipped on one pass.
-			foreach( Microsoft.VisualStudio.CommandBars.CommandBarControl cbc in cmdBar.Controls )
+			// Walks the controls from the last one back, so deleting one does not skip the next.
+			for( int i = cmdBar.Controls.Count; i >= 1; i-- )
 			{
+				Microsoft.VisualStudio.CommandBars.CommandBarControl cbc = cmdBar.Controls[ i ];
 				if( cbc.Caption == caption )
 				{
 					cbc.Delete( System.Reflection.Missing.Value );

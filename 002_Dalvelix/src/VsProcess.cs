@@ -81,14 +81,25 @@ namespace Dalvelix
 				return -1;
 			}
 
-			// The flag is set only around Start and WaitForExit; an exception from Start leaves it
-			// true, so later calls return -1.
+			// The flag is set only around Start and WaitForExit, and cleared even when Start
+			// throws; the temporary files are then removed.
 			isRunning = true;
 			
-			m_process.Start();
-			m_process.WaitForExit();
-			
-			isRunning = false;
+			try
+			{
+				m_process.Start();
+				m_process.WaitForExit();
+			}
+			catch (Exception)
+			{
+				File.Delete(m_outputFileName);
+				File.Delete(m_errorFileName);
+				throw;
+			}
+			finally
+			{
+				isRunning = false;
+			}
 
 			m_output = null;
 			m_error = null;
@@ -103,7 +114,10 @@ namespace Dalvelix
 				m_error = tmperr.read();
 			}
 
-			return m_process.ExitCode;
+			// Close releases the process handle; StartInfo stays, so run may be called again.
+			int exitCode = m_process.ExitCode;
+			m_process.Close();
+			return exitCode;
 		}
 		
 		public String output
