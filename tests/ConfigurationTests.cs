@@ -119,4 +119,24 @@ public class ConfigurationTests
 		foreach (string name in new string[] { "debug", "release" })
 			readAll(vb.platform(name));
 	}
+
+	[Fact]
+	public void CppSettingsReadBackAsSetThroughTheFile()
+	{
+		string file = Path.Combine(TestPaths.newTempDir(), "App.utm");
+		CurrentSolutionConfiguration conf = load(file);
+		PlatformSection debug = ((CppProjectSection)conf.projectSection(CPP_KIND)).platform("debug");
+		debug.linkerSection.system.subsystem = Microsoft.VisualStudio.VCProjectEngine.subSystemOption.subSystemNotSet;
+		debug.linkerSection.system.addressAware = Microsoft.VisualStudio.VCProjectEngine.addressAwarenessType.addrAwareLarge;
+		debug.compilerSection.precompiled.pch = Microsoft.VisualStudio.VCProjectEngine.pchOption.pchCreateUsingSpecific;
+		debug.compilerSection.preprocessor.preprocessorDefinitions = "_DEBUG;VERSION=2";
+		conf.save();
+
+		PlatformSection again = ((CppProjectSection)load(file).projectSection(CPP_KIND)).platform("debug");
+		Assert.Equal(Microsoft.VisualStudio.VCProjectEngine.subSystemOption.subSystemNotSet, again.linkerSection.system.subsystem);
+		Assert.Equal("SupportMore2G", again.linkerSection.system["enable_large_addr"]);
+		Assert.Equal(Microsoft.VisualStudio.VCProjectEngine.addressAwarenessType.addrAwareLarge, again.linkerSection.system.addressAware);
+		Assert.Equal(Microsoft.VisualStudio.VCProjectEngine.pchOption.pchCreateUsingSpecific, again.compilerSection.precompiled.pch);
+		Assert.Equal("_DEBUG;VERSION=2", again.compilerSection.preprocessor.preprocessorDefinitions);
+	}
 }
