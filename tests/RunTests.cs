@@ -95,11 +95,13 @@ public class RunTests
 	}
 
 	/// <summary>
-	/// The pane's Stop, clicked while the first of the two test projects builds, ends the run before
-	/// any test project runs.
+	/// The pane's Stop, clicked while the first of the two test projects builds, ends the run (of the
+	/// test sets, or of Run Solution Tests) before any test project runs.
 	/// </summary>
-	[Fact]
-	public void StopDuringTheBuildsEndsTheRunBeforeAnyTestProjectRuns()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void StopDuringTheBuildsEndsTheRunBeforeAnyTestProjectRuns(bool context)
 	{
 		using (AddinSession session = runs())
 		using (Timer timer = new Timer())
@@ -115,13 +117,45 @@ public class RunTests
 				stop.PerformClick();
 			};
 			timer.Start();
-			run.PerformClick();
+			if (context)
+				session.exec("RunSolutionTestCases");
+			else
+				run.PerformClick();
 
 			Assert.Contains("Build started: Project: CsTests", session.host.outputText("Build"));
 			Assert.DoesNotContain("Executed", session.host.outputText("Build"));
 			Assert.Equal("", dump(pane.tree.Nodes["Unit"]));
+			Assert.Equal("", dump(contextResults(session)));
 			Assert.Equal("Test Execution Canceled.", pane.control(typeof(Label), null).Text);
 			Assert.True(run.Enabled);
+		}
+	}
+
+	/// <summary>
+	/// CsLib has test projects (Run Project Tests is offered) only while a test project names it;
+	/// Run Project Tests over CppLib, whose one test project is no longer marked, runs nothing and
+	/// ends with Run available again.
+	/// </summary>
+	[Fact]
+	public void RunProjectTestsFollowsTheProjectsUnderTestAndEndsAnEmptyRun()
+	{
+		using (AddinSession session = new AddinSession("App"))
+		{
+			session.exec("EnableAnyUnit");
+			Project tests = session.project("VbLib");
+			tests.Globals["utm.layout"] = "VBNUnit";
+			foreach (string lib in new string[] { "CsLib", "CppLib" })
+			{
+				TestProjectHelper.setProjectsUnderTest(tests, new System.Collections.ArrayList(new object[] { session.project(lib) }));
+				Assert.Equal(lib == "CsLib", TestProjectHelper.hasTestProjects(session.project("CsLib")));
+			}
+
+			tests.Globals["utm.layout"] = "";
+			session.select("CppLib");
+			Assert.True(session.exec("RunProjectTestCases"));
+			Assert.Equal(String.Format(SUMMARY, 0, 0), session.host.dte.StatusBar.Text);
+			Assert.True(new PaneUser(session).control(typeof(Button), "Run").Enabled);
+			Assert.Empty(session.messages);
 		}
 	}
 

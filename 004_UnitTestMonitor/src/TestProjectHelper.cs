@@ -462,9 +462,17 @@ namespace UnitTestMonitor
         {
             IProjectSettings projsettings = projectSettings(testProj);
             string reference = (string)projsettings.getVar(TEST_PROJECT_GLOBALS_REFERENCE);
-            // This is a plain substring replace over the whole ';' list, so every occurrence of
-            // the old name inside longer names is changed too; a missing setting throws here.
-            reference = reference.Replace(oldUniqueName, newUniqueName);
+            // Only entries of the ';' list equal to the old name are changed; a missing setting
+            // throws here.
+            string[] refContent = reference.Split(new char[] { ';' });
+            for (int i = 0; i < refContent.Length; i++)
+            {
+                if (refContent[i] == oldUniqueName)
+                {
+                    refContent[i] = newUniqueName;
+                }
+            }
+            reference = String.Join(";", refContent);
             projsettings.setVar(TEST_PROJECT_GLOBALS_REFERENCE, reference);
             // The project is saved so the changed reference persists.
             testProj.Save(testProj.FileName);
@@ -532,8 +540,8 @@ namespace UnitTestMonitor
             {
                 if (m_needUpdateTestProjectCache)
                 {
-                    // The rebuild only adds entries and never clears the table, so names no longer
-                    // referenced stay until removed by removeTestProjectCacheEntry.
+                    // The rebuild starts from an empty table, so names no longer referenced are
+                    // dropped.
                     _updateTestProjectsCache(origProject.DTE.Solution);
                 }
                 hasProject = m_testProjectsCache.ContainsKey(origProject.UniqueName);
@@ -569,6 +577,7 @@ namespace UnitTestMonitor
         static void _updateTestProjectsCache(EnvDTE.Solution sol)
         {
             string reference = null;
+            m_testProjectsCache.Clear();
             foreach (EnvDTE.Project prj in sol)
             {
                 if (prj.Object != null)

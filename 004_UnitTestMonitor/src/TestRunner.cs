@@ -411,11 +411,17 @@ namespace UnitTestMonitor {
 			
 			ExecFactory linkerFactory = new ExecFactory();
 			
-			// Unlike run, nothing guards against an empty list here, so zero projects makes this
-			// division throw. With 3 projects each success adds 33.
-			int pct = 100/projects.Count;
+			// An empty list gives no step and the run reports 0 test projects. With 3 projects
+			// each success adds 33.
+			int pct = projects.Count > 0 ? 100/projects.Count : 0;
 			
 			foreach (Project project in projects) {				
+				// As in run, a stop request from the pane ends the loop before the next project.
+				if (! m_conf.inTestRunMode) {
+					stopPane("Test Execution Canceled.");
+					studioEnv.status("Test Execution Canceled.");
+					return false;
+				}
 				projectCounter += 1;
 				statusBar.Progress(true, "Executing " + project.Name + "...", projectCounter, totalProjects); 
 				statusBar.SetLineColumnCharacter(projectCounter, totalProjects, 0);	
@@ -426,8 +432,8 @@ namespace UnitTestMonitor {
 				string configParams = m_conf.runnerConfig(testRunnerName);
 				IExec testRunnerExec = linkerFactory.create(testRunnerName, studioEnv.appObject, addinPane, configParams);
 				TestResults testResults = testRunnerExec.run(project);				
-				// A null result here is neither counted as failed nor shown, so the final message
-				// can report fewer failures than projects that didn't produce results.
+				// A runner that returns no results counts as a failure, as in run; nothing is shown
+				// for it.
 				if (testResults != null) {					
 				    m_runnerPane.AddImmediateTestResult(
 				    	project.Name, 
@@ -451,6 +457,10 @@ namespace UnitTestMonitor {
 					
 					m_runnerPane.ClearImmediateNodeTree(project.Name);
 					RunnerPaneHelper.updateImmediateTestResults(m_runnerPane, taskList, project.Name, testResults);
+				}
+				else {
+					failedTests += 1;
+					m_runnerPane.ProgressSuccessful = false;
 				}
 			}
 			addinPane.OutputString(System.Environment.NewLine + "AnyUnit: test execution completed: " + totalProjects + " test projects, " + failedTests + " failed." + System.Environment.NewLine);
