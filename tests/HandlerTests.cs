@@ -38,18 +38,28 @@ public class HandlerTests
 	/// <summary>
 	/// Renaming the project under test Calc points its test projects at its new unique name, saved
 	/// with them; removing it, answered Yes, removes its test projects from the solution and the
-	/// test sets.
+	/// test sets. Its file lies in the folder given, or beside the solution.
 	/// </summary>
-	[Fact]
-	public void ATestedProjectRenamedOrRemovedTakesItsTestProjectsAlong()
+	[Theory]
+	[InlineData("Calc\\")]
+	[InlineData("")]
+	public void ATestedProjectRenamedOrRemovedTakesItsTestProjectsAlong(string folder)
 	{
 		using (AddinSession session = new AddinSession("Runs"))
 		{
+			if (folder == "")
+			{
+				session.host.closeSolution();
+				File.Move(Path.Combine(session.dir, "Calc", "Calc.vcproj"), Path.Combine(session.dir, "Calc.vcproj"));
+				foreach (string file in new string[] { session.solutionPath, Path.Combine(session.dir, "CsTests", "CsTests.csproj"), Path.Combine(session.dir, "CppTests", "CppTests.vcproj") })
+					File.WriteAllText(file, File.ReadAllText(file).Replace("Calc\\Calc.vcproj", "Calc.vcproj"));
+				session.host.openSolution(session.solutionPath);
+			}
 			EnvDTE.Project calc = session.project("Calc");
 			calc.Name = "Calculator";
 			session.host.executeCommand("File.SaveAll");
-			Assert.Equal("Calc\\Calculator.vcproj", session.project("CppTests").Globals["utm.projectUnderTest"]);
-			Assert.Contains("utm.projectUnderTest=\"Calc\\Calculator.vcproj\"", File.ReadAllText(Path.Combine(session.dir, "CsTests", "CsTests.csproj")));
+			Assert.Equal(folder + "Calculator.vcproj", session.project("CppTests").Globals["utm.projectUnderTest"]);
+			Assert.Contains("utm.projectUnderTest=\"" + folder + "Calculator.vcproj\"", File.ReadAllText(Path.Combine(session.dir, "CsTests", "CsTests.csproj")));
 
 			using (CommandTests.yes(session))
 				session.host.dte.Solution.Remove(calc);

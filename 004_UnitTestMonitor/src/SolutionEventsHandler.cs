@@ -277,12 +277,12 @@ namespace UnitTestMonitor
 
 				// check if this project was tested
 				// get paths
-				string targetPath = project.UniqueName.Substring(0, project.UniqueName.LastIndexOf('\\'));
+				string targetPath = project.UniqueName.Substring(0, project.UniqueName.LastIndexOf('\\')+1);
 				int indexfilename = oldFullName.LastIndexOf('/')+1;
-				// Puts the old file name on the new project's directory after the IDE's backslash,
-				// so oldPath is the project's previous unique name.
+				// Puts the old file name on the new project's directory with its backslash (none
+				// beside the solution), so oldPath is the project's previous unique name.
 				string targetFile = oldFullName.Substring(indexfilename, oldFullName.Length - indexfilename);
-				string oldPath =  targetPath + "\\" + targetFile;
+				string oldPath =  targetPath + targetFile;
 
 				Tracer.debug("Project renamed: "+project.UniqueName+" <- "+oldPath);
 
