@@ -36,6 +36,25 @@ public class HandlerTests
 	}
 
 	/// <summary>
+	/// A set's description holding ',' and ':' comes back whole, with the flags of the set and its
+	/// tests, when the solution is closed and opened again.
+	/// </summary>
+	[Fact]
+	public void TestSetDescriptionsComeBackWhole()
+	{
+		using (AddinSession session = new AddinSession("Runs"))
+		{
+			((TestSet)session.get<TestRunner>().testSetCollection.testSets[0]).description = "C#, C++: all";
+			session.host.closeSolution();
+			session.host.openSolution(session.solutionPath);
+			TestSet unit = (TestSet)session.get<TestRunner>().testSetCollection.testSets[0];
+			Assert.Equal("Unit,y C#, C++: all", unit.name + (unit.isActive ? ",y " : ",n ") + unit.description);
+			foreach (Test test in unit)
+				Assert.True(test.isActive, test.name);
+		}
+	}
+
+	/// <summary>
 	/// Renaming the project under test Calc points its test projects at its new unique name, saved
 	/// with them; removing it, answered Yes, removes its test projects from the solution and the
 	/// test sets. Its file lies in the folder given, or beside the solution.

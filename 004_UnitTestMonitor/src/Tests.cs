@@ -219,9 +219,10 @@ namespace UnitTestMonitor
             // Each line reads "name,y description:test1,y;test2,n". Any parse or read error,
             // including a missing file, ends the overlay silently with whatever was applied so
             // far.
+            System.IO.StreamReader reader = null;
             try
             {
-                System.IO.StreamReader reader = new System.IO.StreamReader(m_fileName);    
+                reader = new System.IO.StreamReader(m_fileName);    
 			    String buffer;
 				string[] props;
 				string[] array;
@@ -229,8 +230,11 @@ namespace UnitTestMonitor
 				int currIndex = 0;
 			    while((buffer = reader.ReadLine()) != null)
 			    {
-					props = buffer.Split(properyDelimiter);
-					array = props[0].Split(fieldDelimiter); // test set name & description
+					// The tests follow the last ':' and the description the first ',', so a
+					// description may hold either.
+					int colon = buffer.LastIndexOf(properyDelimiter[0]);
+					props = new string[] { buffer.Substring(0, colon), buffer.Substring(colon + 1) };
+					array = props[0].Split(fieldDelimiter, 2); // test set name & description
 
 					Dalvelix.Tracer.debug("TestSetCollection: parsing test set " + array[0]);
 					int tSetIndex = findIndex(array[0]);
@@ -274,10 +278,13 @@ namespace UnitTestMonitor
 					}
 			
 			    }
-			    reader.Close();
             }
             catch(Exception)
             {
+            }
+            finally
+            {
+                if (reader != null) reader.Close();
             }
 		}
 
@@ -364,30 +371,30 @@ namespace UnitTestMonitor
         {
             try
             {
-                System.IO.StreamWriter writer = new System.IO.StreamWriter(m_fileName);    
-
-				String buffer;
-				bool firstTime;
-                foreach(TestSet tSet in m_testSets)
+                using (System.IO.StreamWriter writer = new System.IO.StreamWriter(m_fileName))
                 {
-                    buffer = tSet.name;
-                    buffer += (tSet.isActive)? ",y": ",n";
-					buffer += " ";
-                    buffer += tSet.description;
-					buffer += ":";
-                    // Despite its name, firstTime is true after the first test has been written,
-                    // so ';' goes only between records.
-                    firstTime = false;
-                    foreach(Test test in tSet)
+					String buffer;
+					bool firstTime;
+                    foreach(TestSet tSet in m_testSets)
                     {
-                        if(firstTime) buffer += ";";
-						buffer += test.name + ",";
-                        buffer += ( (test.isActive)? "y":"n" );
-                        firstTime = true;
+                        buffer = tSet.name;
+                        buffer += (tSet.isActive)? ",y": ",n";
+						buffer += " ";
+                        buffer += tSet.description;
+						buffer += ":";
+                        // Despite its name, firstTime is true after the first test has been
+                        // written, so ';' goes only between records.
+                        firstTime = false;
+                        foreach(Test test in tSet)
+                        {
+                            if(firstTime) buffer += ";";
+							buffer += test.name + ",";
+                            buffer += ( (test.isActive)? "y":"n" );
+                            firstTime = true;
+                        }
+                        writer.WriteLine(buffer);
                     }
-                    writer.WriteLine(buffer);
-                }   
-                writer.Close();
+                }
             }
             catch(System.IO.FileNotFoundException fnfEx)
             {
