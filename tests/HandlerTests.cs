@@ -5,7 +5,8 @@ using UnitTestMonitor;
 using Xunit;
 
 /// <summary>
-/// The add-in's handlers of solution events and its two dialogs of issue 6 (Add Test Set, About).
+/// The add-in's handlers of solution and task list events and its two dialogs of issue 6 (Add Test
+/// Set, About).
 /// </summary>
 public class HandlerTests
 {
@@ -86,6 +87,27 @@ public class HandlerTests
 			foreach (TestSet set in session.get<TestRunner>().testSetCollection.testSets)
 				Assert.True(set.isEmpty, set.name);
 			Assert.Empty(session.messages);
+		}
+	}
+
+	/// <summary>
+	/// Navigating a build error opens its file as the IDE does; an AnyUnit item shows its message
+	/// until the add-in is unloaded, which unhooks its task list handler.
+	/// </summary>
+	[Fact]
+	public void TaskListNavigationReachesTheAddinForItsOwnItemsOnly()
+	{
+		using (AddinSession session = new AddinSession("App"))
+		{
+			string file = Path.Combine(session.dir, "CsLib", "Calculator.cs");
+			EnvDTE.TaskItems items = ((EnvDTE.TaskList)session.host.dte.Windows.Item(EnvDTE.Constants.vsWindowKindTaskList).Object).TaskItems;
+			items.Add("Build Error", "", "error", EnvDTE.vsTaskPriority.vsTaskPriorityHigh, null, false, file, 2, true, true).Navigate();
+			Assert.Equal(file, session.host.dte.ActiveDocument.FullName);
+
+			items.Add("AnyUnit", "", "first", EnvDTE.vsTaskPriority.vsTaskPriorityHigh, null, false, file, 2, true, true).Navigate();
+			session.host.unloadAddin();
+			items.Add("AnyUnit", "", "second", EnvDTE.vsTaskPriority.vsTaskPriorityHigh, null, false, file, 2, true, true).Navigate();
+			Assert.Equal("first", session.host.outputText("AnyUnit - Message"));
 		}
 	}
 

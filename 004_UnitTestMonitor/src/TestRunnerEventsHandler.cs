@@ -418,6 +418,7 @@ namespace UnitTestMonitor
 		{
 				//-- Show output window
 				EnvDTE.Window window = m_env.appObject.Windows.Item(EnvDTE.Constants.vsWindowKindOutput);
+				window.Activate();
 				
 				string paneName = "AnyUnit - Message";
 
@@ -478,8 +479,8 @@ namespace UnitTestMonitor
 		}
 		
 		/// <summary>
-		/// Task list navigate handler. Items from other categories are marked handled here with
-		/// nothing shown, so later handlers in the chain do not see them.
+		/// Task list navigate handler. Items from other categories are left unhandled, so the
+		/// IDE's own navigation shows them.
 		/// </summary>
 		public void anyunitTaskNavigated(TaskItem i, ref bool handled)
 		{
@@ -487,7 +488,6 @@ namespace UnitTestMonitor
 
 			if(i.Category != "AnyUnit")
 			{
-				handled = true;
 				return;
 			}
 			
