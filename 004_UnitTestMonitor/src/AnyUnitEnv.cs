@@ -234,7 +234,7 @@ namespace UnitTestMonitor
 				Tracer.debug("Assembly to run:" + outputFileName);
 
 				// NUnit writes its XML report to this temp file through the /xml switch. The file
-				// is read back after the process exits.
+				// is read back after the process exits, then deleted.
 				string tmpFile = Path.GetTempFileName();
 				// Both the temp file and the assembly path are quoted because either one may
 				// contain spaces.
@@ -255,9 +255,12 @@ namespace UnitTestMonitor
 					m_pane.OutputString(testResults.output);
 				}
 
-				TextReader rd = new StreamReader(tmpFile);
-				string xml = rd.ReadToEnd();
-				rd.Close();
+				string xml;
+				using (TextReader rd = new StreamReader(tmpFile))
+				{
+					xml = rd.ReadToEnd();
+				}
+				File.Delete(tmpFile);
 
 				testResults.xml = xml;
 
