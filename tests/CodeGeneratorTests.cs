@@ -1,5 +1,6 @@
 using System.Collections;
 using System.IO;
+using System.Text;
 using Dalvelix.AnyUnit.CodeGenerator;
 using Xunit;
 
@@ -51,5 +52,77 @@ public class CodeGeneratorTests
 		Assert.DoesNotContain("testTwo", File.ReadAllText(firstFile));
 		string second2 = File.ReadAllText(Path.Combine(dir, "SecondSuite.cs"));
 		Assert.True(second2.IndexOf("void testTwo()") < second2.IndexOf("ITERATE_CASE ,SUITE_NAME=SecondSuite"));
+	}
+
+	/// <summary>The Simple layout with a suite template REG that a project file's marker takes.</summary>
+	static Layout registeringLayout()
+	{
+		string dir = Path.Combine(TestPaths.newTempDir(), "Registering");
+		Directory.CreateDirectory(dir);
+		foreach (string f in Directory.GetFiles(Path.Combine(TestPaths.data, "layouts", "Simple")))
+			File.Copy(f, Path.Combine(dir, Path.GetFileName(f)));
+		File.WriteAllText(Path.Combine(dir, "REG.suite"), "add(new $SUITE_NAME$());\n");
+		return new Layout(dir);
+	}
+
+	/// <summary>
+	/// A project file keeps its non-ASCII text and its BOM (or none) when a suite or case goes in, and
+	/// gets no suite whose files were not made.
+	/// </summary>
+	[Fact]
+	public void SuitesAndCasesGoIntoProjectFilesKeepingTheirTextOnlyWhenTheirFilesAreMade()
+	{
+		string dir = TestPaths.newTempDir();
+		Producer producer = new Producer(registeringLayout());
+		string main = Path.Combine(dir, "Main.cs"), withBom = Path.Combine(dir, "WithBom.cs");
+		File.WriteAllText(main, "// Grüße\n" + producer.markerSuitePrefix + "FORSUITE_REG\n");
+		File.WriteAllText(withBom, File.ReadAllText(main), new UTF8Encoding(true));
+		ArrayList files = new ArrayList(new string[] { main, withBom });
+		Producer.Result res = producer.addTestSuite(dir, files, "AppTest", new SuiteInformation("FirstSuite"));
+		Assert.True(res.status);
+		Assert.Equal((byte)'/', File.ReadAllBytes(main)[0]);
+		Assert.Equal(0xEF, File.ReadAllBytes(withBom)[0]);
+		foreach (string f in files)
+			Assert.StartsWith("// Grüße\nadd(new FirstSuite());\n", File.ReadAllText(f));
+
+		File.WriteAllText(Path.Combine(dir, "SecondSuite.cs"), "");
+		res = producer.addTestSuite(dir, files, "AppTest", new SuiteInformation("SecondSuite"));
+		Assert.False(res.status);
+		Assert.DoesNotContain("SecondSuite", File.ReadAllText(main));
+
+		string first = Path.Combine(dir, "FirstSuite.cs");
+		File.AppendAllText(first, "// Grüße\n");
+		SuiteInformation caseInfo = new SuiteInformation("FirstSuite");
+		caseInfo.addTestCase(new TestCaseInformation("testOne"));
+		res = producer.addTestCase(new ArrayList(new string[] { first }), "AppTest", caseInfo, "FirstSuite");
+		Assert.Single(res);
+		Assert.Equal((byte)'n', File.ReadAllBytes(first)[0]);
+		Assert.Contains("void testOne() {}", File.ReadAllText(first));
+		Assert.EndsWith("// Grüße\n", File.ReadAllText(first));
+	}
+
+	/// <summary>A project file another program holds open is not listed as updated, and the user is told.</summary>
+	[Fact]
+	public void AProjectFileThatCanNotBeWrittenIsReportedNotListed()
+	{
+		string dir = TestPaths.newTempDir();
+		Producer producer = new Producer(registeringLayout());
+		string main = Path.Combine(dir, "Main.cs");
+		File.WriteAllText(main, producer.markerSuitePrefix + "FORSUITE_REG\n");
+		SuiteInformation suite = new SuiteInformation("FirstSuite");
+		suite.addTestCase(new TestCaseInformation("testOne"));
+		using (new FileStream(main, FileMode.Open, FileAccess.Read, FileShare.Read))
+		{
+			Producer.Result res = producer.addTestSuite(dir, new ArrayList(new string[] { main }), "AppTest", suite);
+			Assert.Equal(new string[] { Path.Combine(dir, "FirstSuite.cs") }, (string[])new ArrayList(res).ToArray(typeof(string)));
+			Assert.Contains(main, (string)Assert.Single(res.userMessages));
+		}
+		string first = Path.Combine(dir, "FirstSuite.cs");
+		using (new FileStream(first, FileMode.Open, FileAccess.Read, FileShare.Read))
+		{
+			Producer.Result res = producer.addTestCase(new ArrayList(new string[] { first }), "AppTest", suite, "FirstSuite");
+			Assert.Empty(res);
+			Assert.Contains(first, (string)Assert.Single(res.userMessages));
+		}
 	}
 }

@@ -50,10 +50,11 @@ namespace Dalvelix.AnyUnit.CodeGenerator {
 			ArrayList suiteFiles = getSuiteFiles(m_layout.allFiles);
 			VariableSet vars = getVariableSet(projectName, suiteInfo);
 			Result res = renderFiles(destDir, vars, suiteFiles, false);
-			// Existing project files are updated even when rendering was cancelled because a file
-			// already existed.
-			Result res2 = updateForSuite(projectFiles, projectName, suiteInfo);
-			res.merge(res2);
+			// Existing project files are updated only when the suite's files were made.
+			if (res.status) {
+				Result res2 = updateForSuite(projectFiles, projectName, suiteInfo);
+				res.merge(res2);
+			}
 			return res;
 		}
 		/// <summary>Updates the codefiles after new testsuite has been added.</summary>
@@ -64,13 +65,15 @@ namespace Dalvelix.AnyUnit.CodeGenerator {
 			Result res = new Result();
 			VariableSet vars = getVariableSet(projectName, suiteInfo);
 			// Each file is buffered whole in memory and rewritten only if at least one marker was
-			// replaced.
+			// replaced, in the encoding it was read in, so its text and any BOM are kept.
 			foreach (string file in fileNames) {
 				bool append = false;
 				StringWriter resultWriter = new StringWriter(); 
-				StreamReader rd = new StreamReader(file, Encoding.ASCII);
+				StreamReader rd = new StreamReader(file, new UTF8Encoding(false));
+				Encoding encoding;
 				try {
 					string line = rd.ReadLine();
+					encoding = rd.CurrentEncoding;
 					while (line != null) {
 						if (!RenderingEngineUtil.isSuiteMarker(line, markerSuitePrefix)) {
 							resultWriter.WriteLine(line);
@@ -103,10 +106,12 @@ namespace Dalvelix.AnyUnit.CodeGenerator {
 				if (append) {
 					StreamWriter wr = null;
 					try {
-						wr = new StreamWriter(file);
+						wr = new StreamWriter(file, false, encoding);
 						wr.Write(resultWriter.ToString());
 						wr.Close();
-					} catch {
+					} catch (Exception e) {
+						res.remove(file);
+						res.addUserMessage("Test producer: Can not write " + file + ": " + e.Message);
 					} finally {
 						if (wr != null) {
 							wr.Close();
@@ -124,9 +129,11 @@ namespace Dalvelix.AnyUnit.CodeGenerator {
 			foreach (string file in fileNames) {
 				bool append = false;
 				StringWriter resultWriter = new StringWriter(); 
-				StreamReader rd = new StreamReader(file, Encoding.ASCII);
+				StreamReader rd = new StreamReader(file, new UTF8Encoding(false));
+				Encoding encoding;
 				try {
 					string line = rd.ReadLine();
+					encoding = rd.CurrentEncoding;
 					while (line != null) {
 						if (!RenderingEngineUtil.isMarker(line, markerPrefix)) {
 							resultWriter.WriteLine(line);
@@ -161,10 +168,12 @@ namespace Dalvelix.AnyUnit.CodeGenerator {
 				if (append) {
 					StreamWriter wr = null;
 					try {
-						wr = new StreamWriter(file);
+						wr = new StreamWriter(file, false, encoding);
 						wr.Write(resultWriter.ToString());
 						wr.Close();
-					} catch {
+					} catch (Exception e) {
+						res.remove(file);
+						res.addUserMessage("Test producer: Can not write " + file + ": " + e.Message);
 					} finally {
 						if (wr != null) {
 							wr.Close();
@@ -196,7 +205,7 @@ namespace Dalvelix.AnyUnit.CodeGenerator {
 				Result res2 = renderFiles(projectInfo.projectDir, vars, suiteFiles, true);
 			
 				// now update the aggregate collections
-				updateForSuite(new ArrayList(res), projectInfo.name, si);
+				res.merge(updateForSuite(new ArrayList(res), projectInfo.name, si));
 				res.merge(res2);
 			}
 			return res;
@@ -323,7 +332,7 @@ namespace Dalvelix.AnyUnit.CodeGenerator {
 				// Variable names are inserted into the pattern unescaped, and matching ignores
 				// case.
 				Regex reg = new Regex(@"\$" + varName + @"\$", RegexOptions.IgnoreCase);
-				fname = reg.Replace(fname, vars[varName]);
+				fname = reg.Replace(fname, vars[varName].Replace("$", "$$"));
 			}
 			return fname;
 		}

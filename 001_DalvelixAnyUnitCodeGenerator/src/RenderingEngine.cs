@@ -29,10 +29,11 @@ namespace Dalvelix.AnyUnit.CodeGenerator {
 			foreach (string varName in vars) {
 				string regVarName = @"\$" + varName + @"\$";
 				string regVarVal = vars[varName];
-				// A null value leaves its placeholder in place.
+				// A null value leaves its placeholder in place; '$' in a value is doubled so it is
+				// inserted as written.
 				if (regVarVal != null) {
 					Regex reg = new Regex(regVarName, RegexOptions.IgnoreCase);
-					templateStr = reg.Replace(templateStr, regVarVal);
+					templateStr = reg.Replace(templateStr, regVarVal.Replace("$", "$$"));
 				}
 			}
 			// ITERATE_/FORSUITE_ placeholders left after substitution are reported as undefined
