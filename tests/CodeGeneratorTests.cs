@@ -125,4 +125,41 @@ public class CodeGeneratorTests
 			Assert.Contains(first, (string)Assert.Single(res.userMessages));
 		}
 	}
+
+	/// <summary>
+	/// Renaming a suite or case to a name in use is refused and loses nothing; an overloaded property
+	/// (an indexer) gets one case.
+	/// </summary>
+	[Fact]
+	public void NamesInUseAreNotTakenTwice()
+	{
+		ProjectInformation project = new ProjectInformation("App");
+		project.addSuite(new SuiteInformation("A"));
+		project.addSuite(new SuiteInformation("B"));
+		project.renameSuite("A", "B");
+		Assert.Equal("A", project["A"].name);
+		Assert.Equal("B", project["B"].name);
+
+		SuiteInformation suite = new SuiteInformation("S");
+		suite.addTestCase(new TestCaseInformation("one")).addTestCase(new TestCaseInformation("two"));
+		suite.renameCase("one", "two");
+		Assert.True(suite.hasTestCase("one"));
+		Assert.Equal(new object[] { "one", "two" }, names(suite));
+
+		ClassInformation calc = new ClassInformation("Calculator");
+		calc.addProperty(new PropertyInformation("Item", calc));
+		calc.addProperty(new PropertyInformation("Item", calc));
+		CodeInformation code = new CodeInformation();
+		code.addRef(calc);
+		SuiteInformation[] suites = new TestSuiteBuilder(new DefaultNameProvider("test", "Test")).build(code);
+		Assert.Equal(new object[] { "testItemProperty" }, names(Assert.Single(suites)));
+	}
+
+	static object[] names(SuiteInformation suite)
+	{
+		ArrayList list = new ArrayList();
+		foreach (TestCaseInformation tci in suite.allTestCases)
+			list.Add(tci.name);
+		return list.ToArray();
+	}
 }

@@ -56,9 +56,8 @@ namespace Dalvelix.AnyUnit.CodeGenerator {
 		
 		/// <summary>Renames the suite</summary>
 		public void renameSuite(string oldName, string newName) {
-			// Unknown names are silently ignored; a newName already in use makes Add throw after
-			// the old entry was removed.
-			if (hasSuite(oldName)) {
+			// Unknown names and a newName already in use are silently ignored.
+			if (hasSuite(oldName) && !hasSuite(newName)) {
 				SuiteInformation si = this[oldName];
 				// Removed and re-added because the key must follow the changed name.
 				m_suites.Remove(oldName);

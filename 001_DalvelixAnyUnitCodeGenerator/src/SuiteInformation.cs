@@ -68,10 +68,9 @@ namespace Dalvelix.AnyUnit.CodeGenerator
 			if( oldName == newName )
 				return;
 
-			if ( hasTestCase( oldName ) )
+			if ( hasTestCase( oldName ) && !hasTestCase( newName ) )
 			{
-				// The index is reused unchanged; renaming to a name already present throws in Add
-				// after the old entry is removed.
+				// The index is reused unchanged; renaming to a name already present is ignored.
 				int index = (int)m_test_names[oldName];
 				TestCaseInformation testCaseInfo = m_test_array[index] as TestCaseInformation;
 

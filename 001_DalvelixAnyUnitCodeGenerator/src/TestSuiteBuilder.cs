@@ -72,6 +72,7 @@ namespace Dalvelix.AnyUnit.CodeGenerator
 				{
 					string caseName = m_nameProvider.getTestCaseName( cRef );
 					TestCaseInformation caseInfo = new TestCaseInformation( caseName );
+					caseInfo.codeRef = cRef;
 
 					// Repeated method names in the global scope collapse into one case.
 					if ( !globalSuite.hasTestCase( caseName ) )
@@ -131,11 +132,12 @@ namespace Dalvelix.AnyUnit.CodeGenerator
 
 				foreach ( PropertyInformation pInfo in properties )
 				{
-					// No duplicate check here, so a property name clashing with an existing case
-					// makes addTestCase throw.
+					// A property name clashing with an existing case, such as an overloaded
+					// indexer, is skipped like a repeated method.
 					TestCaseInformation caseInfo = new TestCaseInformation( m_nameProvider.getTestCaseName( pInfo ) );
 					caseInfo.codeRef = pInfo;
-					suiteInfo.addTestCase( caseInfo );
+					if ( !suiteInfo.hasTestCase( caseInfo.name ) )
+						suiteInfo.addTestCase( caseInfo );
 				}
 			}
 		}
