@@ -36,24 +36,24 @@ namespace Dalvelix.AnyUnit.CodeGenerator {
 			string[] tmpls = Directory.GetFiles(srcDir, "*.tmpl");
 			foreach (string tmp in tmpls) {
 				if (!reg.Match(tmp).Success) {
-					StreamReader rd = new StreamReader(tmp, Encoding.ASCII);
-					string name = Path.GetFileNameWithoutExtension(tmp);
-					string tmpl = rd.ReadToEnd();
-					// Keys are upper-cased, so lookups are case-insensitive; two files whose names
-					// differ only in case make Add throw.
-					m_tmpls.Add(name.ToUpper(), tmpl);
-					rd.Close();
+					using (StreamReader rd = new StreamReader(tmp, Encoding.ASCII)) {
+						string name = Path.GetFileNameWithoutExtension(tmp);
+						string tmpl = rd.ReadToEnd();
+						// Keys are upper-cased, so lookups are case-insensitive; two files whose names
+						// differ only in case make Add throw.
+						m_tmpls.Add(name.ToUpper(), tmpl);
+					}
 				}
 			}
 
 			string[] suite_tmpls = Directory.GetFiles(srcDir, "*.suite");
 			foreach (string tmp in suite_tmpls) {
 				if (!reg.Match(tmp).Success) {
-					StreamReader rd = new StreamReader(tmp, Encoding.ASCII);
-					string name = Path.GetFileNameWithoutExtension(tmp);
-					string tmpl = rd.ReadToEnd();
-					m_suite_tmpls.Add(name.ToUpper(), tmpl);
-					rd.Close();
+					using (StreamReader rd = new StreamReader(tmp, Encoding.ASCII)) {
+						string name = Path.GetFileNameWithoutExtension(tmp);
+						string tmpl = rd.ReadToEnd();
+						m_suite_tmpls.Add(name.ToUpper(), tmpl);
+					}
 				}
 			}
 		
