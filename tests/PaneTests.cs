@@ -1,5 +1,3 @@
-// Pending: needs a ProjectReference to 003_AnyUnitCppCOMUI in tests/AnyUnit.Tests.csproj (003 lets
-// the assembly AnyUnit.Tests see its internal _ITestRunnerPaneEvents_EventProvider).
 using System;
 using System.Collections;
 using System.Drawing;
