@@ -38,7 +38,7 @@ namespace AnyUnitCppCOMUI
             // tmpGuid. A failing call throws before either field is assigned, so m_ConnectionPoint
             // stays null and the next add tries again.
             this.m_ConnectionPointContainer.FindConnectionPoint(ref tmpGuid, out tempCP);
-            this.m_ConnectionPoint = (UCOMIConnectionPoint) tempCP;
+            this.m_ConnectionPoint = tempCP;
             // A new, empty list is created on every Init. Helpers from an earlier connection were
             // all removed before that connection was released.
             this.m_aEventSinkHelpers = new System.Collections.ArrayList();
