@@ -259,8 +259,8 @@ namespace Dalvelix
                 // A source file with a .resx file of the same base name next to it, for example
                 // Main.cs with Main.resx, is marked with SubType "Form" so it opens in the
                 // designer.
-                string hFile     = System.IO.Path.ChangeExtension(fileToAdd, "resx");
-                if(System.IO.File.Exists(hFile))
+                string resFile   = System.IO.Path.ChangeExtension(fileToAdd, "resx");
+                if(System.IO.File.Exists(resFile))
                 {
                     Properties props    = item.Properties;
                     Property  subType   = props.Item("SubType");

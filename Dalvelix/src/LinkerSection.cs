@@ -126,12 +126,12 @@ namespace Dalvelix
                 // names, including "NotSet" or empty text, reads back as linkProgressNotSet.
                 get
                 {
-                    string all_progress = this[SHOW_PROGRESS];
-                    if (all_progress.Equals(ALL_PROGRESS))
+                    string show_progress = this[SHOW_PROGRESS];
+                    if (show_progress.Equals(ALL_PROGRESS))
                     {
                         return Microsoft.VisualStudio.VCProjectEngine.linkProgressOption.linkProgressAll;
                     }
-                    else if (all_progress.Equals(SOME_PROGRESS))
+                    else if (show_progress.Equals(SOME_PROGRESS))
                     {
                         return Microsoft.VisualStudio.VCProjectEngine.linkProgressOption.linkProgressLibs;
                     }

@@ -45,15 +45,13 @@ namespace Dalvelix
         }
 
         /// <summary>
-        /// The placeholder that output-name getters return when no name is stored. A fresh string
-        /// is built on each read, so compare with Equals and not by reference.
+        /// The placeholder that output-name getters return when no name is stored.
         /// </summary>
         public static string inheritFromProjectDefaults
         {
             get
             {
-                string answer = "<inherit from project defaults>";
-                return answer;
+                return "<inherit from project defaults>";
             }
         }
     }
