@@ -1,4 +1,5 @@
 using EnvDTE;
+using VSLangProj;
 
 
 namespace Dalvelix {
@@ -9,11 +10,11 @@ namespace Dalvelix {
 		public static IProjectBuilder createBuilder(_DTE appObject, string projectKind) {
 			// Project kinds are matched by exact string comparison of the GUID, so case or brace
 			// differences fall through to null.
-			if (projectKind == "{8BC9CEB8-8B4A-11D0-8D11-00A0C91BC942}") {
+			if (projectKind == VsProjectHelper.CPP_PROJECT_KIND) {
 				return new CppProjectBuilder(appObject);
-			} else if (projectKind == "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}") {
+			} else if (projectKind == PrjKind.prjKindCSharpProject) {
 				return new CSharpProjectBuilder(appObject);
-			} else if (projectKind == "{F184B08F-C81C-45F6-A57F-5ABD9991F28F}") {
+			} else if (projectKind == PrjKind.prjKindVBProject) {
 				return new VBProjectBuilder(appObject);
 			} else {
 				// Callers must handle null for any project language without a builder.

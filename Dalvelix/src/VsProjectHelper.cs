@@ -250,7 +250,7 @@ namespace Dalvelix
 			if (prj == null || prj.Object == null)
 				return false;
 				
-			return prj.Kind == "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}";
+			return prj.Kind == PrjKind.prjKindCSharpProject;
 		}
 		
 		public static bool isVBProject(Project prj)
@@ -258,7 +258,7 @@ namespace Dalvelix
 			if (prj == null || prj.Object == null)
 				return false;
 				
-			return prj.Kind == "{F184B08F-C81C-45F6-A57F-5ABD9991F28F}";
+			return prj.Kind == PrjKind.prjKindVBProject;
 		}
 		
 		public static bool isDeploymentProject(Project prj)
