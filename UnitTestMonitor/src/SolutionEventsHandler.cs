@@ -89,7 +89,7 @@ namespace UnitTestMonitor
 			}
 		}
 
-		public void saveAllExec(string guid, int id, object obj1, object obj2, ref bool handled)
+		public void saveAllExec(string guid, int id, object customIn, object customOut, ref bool handled)
 		{
 			try
 			{
@@ -207,15 +207,15 @@ namespace UnitTestMonitor
 					ArrayList projectsUnderTest= TestProjectHelper.getProjectsUnderTest(project);
 					
 					// remove any cached TPUT entries for removed test project
-					ArrayList testProjectNames = null;
+					ArrayList testProjects = null;
 					foreach (Project projectUnderTest in projectsUnderTest)
 					{
-						testProjectNames = TestProjectHelper.getTestProjects(projectUnderTest.DTE.Solution, projectUnderTest);
+						testProjects = TestProjectHelper.getTestProjects(projectUnderTest.DTE.Solution, projectUnderTest);
 						// The cache entry is dropped only when the removed test project is the
 						// only test project for that project under test.
-						if (testProjectNames.Count == 1)
+						if (testProjects.Count == 1)
 						{
-							Project testProject = testProjectNames[0] as Project;
+							Project testProject = testProjects[0] as Project;
 							if (testProject.UniqueName.Equals(project.UniqueName))
 							{
 								TestProjectHelper.removeTestProjectCacheEntry(projectUnderTest);
@@ -288,14 +288,14 @@ namespace UnitTestMonitor
 
 				// reset all test projects pointing to the old renamed project
 				TestProjectHelper.updateTestProjectsCache();
-				ArrayList projectsUnderTest = TestProjectHelper.getTestProjects(project, oldPath);
-				if (projectsUnderTest.Count != 0)
+				ArrayList testProjects = TestProjectHelper.getTestProjects(project, oldPath);
+				if (testProjects.Count != 0)
 				{
 					Tracer.debug("Resetting test projects for renamed project: "+oldPath+"...");
 					
-					foreach (Project projectUnderTest in projectsUnderTest)
+					foreach (Project testProject in testProjects)
 					{
-						TestProjectHelper.renameProjectUnderTest(projectUnderTest, oldPath, project.UniqueName);
+						TestProjectHelper.renameProjectUnderTest(testProject, oldPath, project.UniqueName);
 					}
 				}				
 			}

@@ -34,8 +34,8 @@ namespace UnitTestMonitor {
 		public void loadTestsFromSolutionConfiguration() {
 			m_tsCollection  = new TestSetCollection(m_conf);
 				
-			Window CWindow = m_env.appObject.Windows.Item("{34E76E81-EE4A-11D0-AE2E-00A0C90FFFC3}");
-			object oWindow = CWindow.Object;
+			Window outputWindow = m_env.appObject.Windows.Item(EnvDTE.Constants.vsWindowKindOutput);
+			object outputWindowObject = outputWindow.Object;
 			m_buildPane = VsUIHelper.windowPane(m_env.appObject, m_conf.buildPaneName);
 	
 			m_runnerPane.Init();
@@ -107,7 +107,7 @@ namespace UnitTestMonitor {
 		/// Reorders a test within one set. If no set has this name, nothing moves, but storage is
 		/// still written.
 		/// </summary>
-		public void moveTestSet(string tSetName, string testName, int oldPosition, int newPosition) {
+		public void moveTest(string tSetName, string testName, int oldPosition, int newPosition) {
 			Test test = null;
 			foreach (TestSet set in m_tsCollection) {
 				if (set.name == tSetName) {
@@ -308,7 +308,7 @@ namespace UnitTestMonitor {
 			TaskList taskList = VsUIHelper.taskList(m_env.appObject);
 			clearTaskList();
 			
-			ExecFactory linkerFactory = new ExecFactory();
+			ExecFactory execFactory = new ExecFactory();
 			
 			foreach (TestEntry entry in testEntries) {	
 				// stopPane clears inTestRunMode, so a stop request from the pane during the run
@@ -326,7 +326,7 @@ namespace UnitTestMonitor {
 				string testRunnerName = TestProjectHelper.getTestRunnerName(prj);
 			
 				string configParams = m_conf.runnerConfig(testRunnerName);
-				IExec testRunnerExec = linkerFactory.create(testRunnerName, m_env.appObject, m_buildPane, configParams);
+				IExec testRunnerExec = execFactory.create(testRunnerName, m_env.appObject, m_buildPane, configParams);
 				TestResults testResults = testRunnerExec.run(prj);
 				// A runner that returns no results counts as a failure. The pane gets no per-test
 				// result, and the progress bar does not advance for this entry.
@@ -409,7 +409,7 @@ namespace UnitTestMonitor {
 			TaskList taskList = VsUIHelper.taskList(studioEnv.appObject);
 			clearTaskList();
 			
-			ExecFactory linkerFactory = new ExecFactory();
+			ExecFactory execFactory = new ExecFactory();
 			
 			// An empty list gives no step and the run reports 0 test projects. With 3 projects
 			// each success adds 33.
@@ -430,7 +430,7 @@ namespace UnitTestMonitor {
 				string testRunnerName = TestProjectHelper.getTestRunnerName(project);
 			
 				string configParams = m_conf.runnerConfig(testRunnerName);
-				IExec testRunnerExec = linkerFactory.create(testRunnerName, studioEnv.appObject, addinPane, configParams);
+				IExec testRunnerExec = execFactory.create(testRunnerName, studioEnv.appObject, addinPane, configParams);
 				TestResults testResults = testRunnerExec.run(project);				
 				// A runner that returns no results counts as a failure, as in run; nothing is shown
 				// for it.
@@ -521,32 +521,32 @@ namespace UnitTestMonitor {
 		
 		private void _show(string tSetName, string testName, ArrayList entries) {
 			activateResultsPane();
-			OutputWindowPane buildPane = VsUIHelper.windowPane(m_env.appObject, m_conf.addinPaneName);
-			buildPane.Activate();
-			buildPane.Clear();
+			OutputWindowPane addinPane = VsUIHelper.windowPane(m_env.appObject, m_conf.addinPaneName);
+			addinPane.Activate();
+			addinPane.Clear();
 		
 			string s;
 			foreach (TestEntry entry in entries) {
 				if (entry.testSetName == tSetName && entry.testName == testName) {
 					s = String.Format("Test run results for test {0} in test set {1}", testName, tSetName);
-					buildPane.OutputString(s + ":" + System.Environment.NewLine);
-					buildPane.OutputString(entry.runResult);
+					addinPane.OutputString(s + ":" + System.Environment.NewLine);
+					addinPane.OutputString(entry.runResult);
 					m_env.status(s + ".");
 					return;
 				}
 			}
-			buildPane.OutputString(String.Format("No run results found for test {0} in test set {1}", testName, tSetName));			
+			addinPane.OutputString(String.Format("No run results found for test {0} in test set {1}", testName, tSetName));			
 		}
 	
 		public ITestRunnerPane pane{ get { return m_runnerPane; } }
 			
 		private void activateResultsPane() {
-			Window resultsPane = m_env.appObject.Windows.Item("{34E76E81-EE4A-11D0-AE2E-00A0C90FFFC3}");
+			Window resultsPane = m_env.appObject.Windows.Item(EnvDTE.Constants.vsWindowKindOutput);
 			resultsPane.SetFocus();
 		}
 		
 		private void activateRunnerPane() {
-			Window runnerPane = m_env.appObject.Windows.Item("{A3435A00-1A20-45d3-9546-7414708694FA}");
+			Window runnerPane = m_env.appObject.Windows.Item(EventHandlerHelper.RUNNER_TOOL_WINDOW_GUID);
 			if (runnerPane != null)
 				runnerPane.Visible = true;
 			// SetFocus is called even when the window was not found.

@@ -21,7 +21,7 @@ namespace UnitTestMonitor
 			m_env = env;
 			m_addin_objects = addinObjects;
 			m_runnerToolWindow = toolWindow;
-			o_runnerToolWindow = (AnyUnitCppCOMUI.ITestRunnerPane)runnerPane;
+			m_runnerPane = (AnyUnitCppCOMUI.ITestRunnerPane)runnerPane;
 
 			Guid eventsIid = typeof(AnyUnitCppCOMUI._ITestRunnerPaneEvents).GUID;
 			((UCOMIConnectionPointContainer)runnerPane).FindConnectionPoint(ref eventsIid, out m_runnerWindowConnectionPoint);

@@ -19,7 +19,7 @@ namespace UnitTestMonitor
 		private StudioEnvironment m_env;
 		
 		private Window m_runnerToolWindow;
-		private AnyUnitCppCOMUI.ITestRunnerPane o_runnerToolWindow;
+		private AnyUnitCppCOMUI.ITestRunnerPane m_runnerPane;
 
 		// advise cookie and connection point of the runner window
 		private int m_runnerWindowAdviseCookie;
@@ -65,12 +65,12 @@ namespace UnitTestMonitor
 
 				// Puts the pane back in its idle state: Stop off, Run and Options on, progress
 				// reset to zero and marked successful so no failure colour stays.
-				o_runnerToolWindow.StopAvailable = false;
-				o_runnerToolWindow.OptionsAvailable = true;
-				o_runnerToolWindow.RunAvailable = true;
-				o_runnerToolWindow.ProgressPercentage = 0;
-				o_runnerToolWindow.ProgressSuccessful = true;
-				o_runnerToolWindow.StatusText = "Tests Stopped.";
+				m_runnerPane.StopAvailable = false;
+				m_runnerPane.OptionsAvailable = true;
+				m_runnerPane.RunAvailable = true;
+				m_runnerPane.ProgressPercentage = 0;
+				m_runnerPane.ProgressSuccessful = true;
+				m_runnerPane.StatusText = "Tests Stopped.";
 				// Leaving run mode ends a run before its next test project starts.
 				((UTMConfiguration)m_addin_objects[typeof(UTMConfiguration)]).inTestRunMode = false;
 			}
@@ -274,9 +274,7 @@ namespace UnitTestMonitor
 				Tracer.debug("OnTestPositionChanged('" + ParentTestSetName + "','" + TestName + "'," + OldPosition + "," + NewPosition + ")");
 
 				if(testRunner != null){
-					// Calls the four-argument moveTestSet overload, which takes the parent set and
-					// the test name.
-					testRunner.moveTestSet(ParentTestSetName, TestName, OldPosition, NewPosition);
+					testRunner.moveTest(ParentTestSetName, TestName, OldPosition, NewPosition);
 				}
 			}
 			catch(Exception e){
@@ -482,11 +480,11 @@ namespace UnitTestMonitor
 		/// Task list navigate handler. Items from other categories are left unhandled, so the
 		/// IDE's own navigation shows them.
 		/// </summary>
-		public void anyunitTaskNavigated(TaskItem i, ref bool handled)
+		public void anyunitTaskNavigated(TaskItem taskItem, ref bool handled)
 		{
 			if(handled) return;
 
-			if(i.Category != "AnyUnit")
+			if(taskItem.Category != "AnyUnit")
 			{
 				return;
 			}
@@ -495,9 +493,9 @@ namespace UnitTestMonitor
 			{
 				// Task lines are signed; a negative line becomes a very large uint after this
 				// cast.
-				showDetails(i.FileName, (uint)i.Line, i.Description);
+				showDetails(taskItem.FileName, (uint)taskItem.Line, taskItem.Description);
 				handled = true;
-				i.Select();
+				taskItem.Select();
 			}
 			catch(Exception e)
 			{
@@ -510,22 +508,22 @@ namespace UnitTestMonitor
 		/// the item after the selected one; on the last item nothing moves, but the command is
 		/// still marked handled.
 		/// </summary>
-		public void nextTaskBeforeExec(string guid, int id, object obj1, object obj2, ref bool handled)
+		public void nextTaskBeforeExec(string guid, int id, object customIn, object customOut, ref bool handled)
 		{
 			TaskList taskList = VsUIHelper.taskList(m_env.appObject);
 			TaskItem activeTaskItem = getActiveTaskItem();
 			if(activeTaskItem != null)
 			{
 				bool foundSelected = false;
-				foreach(TaskItem i in taskList.TaskItems)
+				foreach(TaskItem item in taskList.TaskItems)
 				{
 					if(foundSelected)
 					{
-						i.Navigate();
-						i.Select();
+						item.Navigate();
+						item.Select();
 						break;
 					}
-					if(i.Equals(activeTaskItem))
+					if(item.Equals(activeTaskItem))
 					{
 						foundSelected = true;
 					}
@@ -538,16 +536,16 @@ namespace UnitTestMonitor
 		/// Mirror of nextTaskBeforeExec. On the first item prevItem is null and the loop keeps
 		/// going without moving; the command is still handled.
 		/// </summary>
-		public void prevTaskBeforeExec(string guid, int id, object obj1, object obj2, ref bool handled)
+		public void prevTaskBeforeExec(string guid, int id, object customIn, object customOut, ref bool handled)
 		{
 			TaskList taskList = VsUIHelper.taskList(m_env.appObject);
 			TaskItem activeTaskItem = getActiveTaskItem();
 			if(activeTaskItem != null)
 			{
 				TaskItem prevItem = null;
-				foreach(TaskItem i in taskList.TaskItems)
+				foreach(TaskItem item in taskList.TaskItems)
 				{
-					if(i.Equals(activeTaskItem))
+					if(item.Equals(activeTaskItem))
 					{
 						if(prevItem != null)
 						{
@@ -556,7 +554,7 @@ namespace UnitTestMonitor
 							break;
 						}
 					}
-					prevItem = i;
+					prevItem = item;
 				}
 				handled = true;
 			}
@@ -570,13 +568,13 @@ namespace UnitTestMonitor
 		private TaskItem getActiveTaskItem()
 		{
 			TaskList taskList = VsUIHelper.taskList(m_env.appObject);
-			Array s = taskList.SelectedItems as Array;
-			if(s.Length == 1)
+			Array selectedItems = taskList.SelectedItems as Array;
+			if(selectedItems.Length == 1)
 			{
-				TaskItem i = ((object[])s)[0] as TaskItem;
-				if(i != null && i.Category == "AnyUnit")
+				TaskItem item = ((object[])selectedItems)[0] as TaskItem;
+				if(item != null && item.Category == "AnyUnit")
 				{
-					return i;
+					return item;
 				}
 			}
 			return null;
@@ -586,7 +584,7 @@ namespace UnitTestMonitor
 		{
 			try
 			{
-				o_runnerToolWindow.Clear();
+				m_runnerPane.Clear();
 			}
 			catch(Exception e)
 			{
@@ -615,7 +613,7 @@ namespace UnitTestMonitor
 		private void initSolution()
 		{
 			UTMConfiguration configuration = m_addin_objects[typeof(UTMConfiguration)] as UTMConfiguration;
-			TestRunner testRunner = new TestRunner(configuration, o_runnerToolWindow);
+			TestRunner testRunner = new TestRunner(configuration, m_runnerPane);
 			m_addin_objects.put(testRunner);
 			if(configuration.solutionConfiguration != null){
 				testRunner.loadTestsFromSolutionConfiguration();

@@ -72,7 +72,7 @@ namespace UnitTestMonitor
 		{ 
 			// Looks up the runner tool window by its kind GUID and flips its visibility, so one
 			// command both shows and hides it.
-			Window w = m_env.appObject.Windows.Item("{A3435A00-1A20-45d3-9546-7414708694FA}");
+			Window w = m_env.appObject.Windows.Item(EventHandlerHelper.RUNNER_TOOL_WINDOW_GUID);
 			if(w != null)
 			{
 				w.Visible = !(w.Visible);
