@@ -124,7 +124,7 @@ namespace UnitTestMonitor
             IProjectSettings projsettings = projectSettings(prj);
             // Suites are stored as one ';' separated string, e.g. "a;b" gives two suites and "a"
             // gives one.
-            string suites = (string)projsettings.getVar(TEST_PROJECT_GLOBALS_SUITE);
+            string suites = projsettings.getVar(TEST_PROJECT_GLOBALS_SUITE);
             if (suites != null)
             {
                 return suites.Split(new char[] { ';' });
@@ -135,7 +135,7 @@ namespace UnitTestMonitor
         static public void addTestSuite(EnvDTE.Project prj, string testSuiteName)
         {
             IProjectSettings projsettings = projectSettings(prj);
-            string suites = (string)projsettings.getVar(TEST_PROJECT_GLOBALS_SUITE);
+            string suites = projsettings.getVar(TEST_PROJECT_GLOBALS_SUITE);
             // An empty or missing setting takes the name alone, so the stored string never starts
             // with ';'; a duplicate name is appended again without a check.
             if (suites == null || suites.Length == 0)
@@ -218,7 +218,7 @@ namespace UnitTestMonitor
                 return false;
             }
             IProjectSettings projsettings = projectSettings(project);
-            string layout = (string)projsettings.getVar(TestProjectHelper.TEST_PROJECT_GLOBALS_LAYOUT);
+            string layout = projsettings.getVar(TestProjectHelper.TEST_PROJECT_GLOBALS_LAYOUT);
             // Any non-empty layout marks a test project, including the legacy layout value.
             return (layout != null && layout.Length > 0);
         }
@@ -231,7 +231,7 @@ namespace UnitTestMonitor
         static public string getTestRunnerName(EnvDTE.Project project)
         {
             IProjectSettings projsettings = projectSettings(project);
-            string name = (string)projsettings.getVar(TestProjectHelper.TEST_RUNNER_NAME);
+            string name = projsettings.getVar(TestProjectHelper.TEST_RUNNER_NAME);
             // if not specified, use generic
             if (name == null)
             {
@@ -254,7 +254,7 @@ namespace UnitTestMonitor
         static public bool isLegacyTestProject(EnvDTE.Project project)
         {
             IProjectSettings projsettings = projectSettings(project);
-            string layout = (string)projsettings.getVar(TestProjectHelper.TEST_PROJECT_GLOBALS_LAYOUT);
+            string layout = projsettings.getVar(TestProjectHelper.TEST_PROJECT_GLOBALS_LAYOUT);
             return TestProjectHelper.LEGACY_TEST_PROJECT_LAYOUT == layout;
         }
 
@@ -287,8 +287,8 @@ namespace UnitTestMonitor
                             // "A.csproj;B.csproj"; it is added once on the first exact match.
                             if (projsettings.hasVar(TEST_PROJECT_GLOBALS_REFERENCE))
                             {
-                                string reference = (string)projsettings.getVar(TEST_PROJECT_GLOBALS_REFERENCE);
-                                string[] refContent = reference.ToString().Split(new char[] { ';' });
+                                string reference = projsettings.getVar(TEST_PROJECT_GLOBALS_REFERENCE);
+                                string[] refContent = reference.Split(new char[] { ';' });
                                 foreach (string referenceProjectUniqueName in refContent)
                                 {
                                     if (uniqueProjectName == referenceProjectUniqueName)
@@ -344,8 +344,8 @@ namespace UnitTestMonitor
                         IProjectSettings projsettings = projectSettings(prj);
                         if (projsettings.hasVar(TEST_PROJECT_GLOBALS_REFERENCE))
                         {
-                            string reference = (string)projsettings.getVar(TEST_PROJECT_GLOBALS_REFERENCE);
-                            string[] refContent = reference.ToString().Split(new char[] { ';' });
+                            string reference = projsettings.getVar(TEST_PROJECT_GLOBALS_REFERENCE);
+                            string[] refContent = reference.Split(new char[] { ';' });
                             foreach (string referenceProjectUniqueName in refContent)
                             {
                                 if (oldUniqueProjectName == referenceProjectUniqueName)
@@ -395,10 +395,10 @@ namespace UnitTestMonitor
             {
                 IProjectSettings projsettings = projectSettings(testProject);
                 EnvDTE.Solution sol = testProject.DTE.Solution;
-                string reference = (string)projsettings.getVar(TEST_PROJECT_GLOBALS_REFERENCE);
+                string reference = projsettings.getVar(TEST_PROJECT_GLOBALS_REFERENCE);
                 // A missing reference setting throws here and is caught below, so the result is an
                 // empty list.
-                string[] refContent = reference.ToString().Split(new char[] { ';' });
+                string[] refContent = reference.Split(new char[] { ';' });
                 foreach (EnvDTE.Project prj in sol)
                 {
                     // Only non-test projects are matched, so a test project listed as a reference
@@ -461,7 +461,7 @@ namespace UnitTestMonitor
         static public void renameProjectUnderTest(EnvDTE.Project testProj, string oldUniqueName, string newUniqueName)
         {
             IProjectSettings projsettings = projectSettings(testProj);
-            string reference = (string)projsettings.getVar(TEST_PROJECT_GLOBALS_REFERENCE);
+            string reference = projsettings.getVar(TEST_PROJECT_GLOBALS_REFERENCE);
             // Only entries of the ';' list equal to the old name are changed; a missing setting
             // throws here.
             string[] refContent = reference.Split(new char[] { ';' });
@@ -509,7 +509,7 @@ namespace UnitTestMonitor
         static public string getTestProjectLayout(EnvDTE.Project testProject)
         {
             IProjectSettings projsettings = projectSettings(testProject);
-            return (string)projsettings.getVar(TEST_PROJECT_GLOBALS_LAYOUT);
+            return projsettings.getVar(TEST_PROJECT_GLOBALS_LAYOUT);
         }
 
         static public void setTestProjectLayout(EnvDTE.Project testProject, string layoutName)
@@ -558,8 +558,7 @@ namespace UnitTestMonitor
         /// </summary>
         static public bool hasTestProjects(string uniqueProjectName)
         {
-            bool hasProject = m_testProjectsCache.ContainsKey(uniqueProjectName);
-            return hasProject;
+            return m_testProjectsCache.ContainsKey(uniqueProjectName);
         }
         /// <summary>
         /// remove the cache entry
@@ -587,7 +586,7 @@ namespace UnitTestMonitor
                         IProjectSettings projsettings = projectSettings(prj);
                         if (projsettings.hasVar(TEST_PROJECT_GLOBALS_REFERENCE))
                         {
-                            reference = (string)projsettings.getVar(TEST_PROJECT_GLOBALS_REFERENCE);
+                            reference = projsettings.getVar(TEST_PROJECT_GLOBALS_REFERENCE);
                             foreach (string referenceProjectUniqueName in reference.Split(new char[] { ';' }))
                             {
                                 // The value is unused; only the presence of a referenced unique

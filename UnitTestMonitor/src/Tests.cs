@@ -225,8 +225,8 @@ namespace UnitTestMonitor
                 reader = new System.IO.StreamReader(m_fileName);    
 			    String buffer;
 				string[] props;
-				string[] array;
-				string[] values = null;
+				string[] fields;
+				string[] records = null;
 				int currIndex = 0;
 			    while((buffer = reader.ReadLine()) != null)
 			    {
@@ -234,10 +234,10 @@ namespace UnitTestMonitor
 					// description may hold either.
 					int colon = buffer.LastIndexOf(properyDelimiter[0]);
 					props = new string[] { buffer.Substring(0, colon), buffer.Substring(colon + 1) };
-					array = props[0].Split(fieldDelimiter, 2); // test set name & description
+					fields = props[0].Split(fieldDelimiter, 2); // test set name & description
 
-					Dalvelix.Tracer.debug("TestSetCollection: parsing test set " + array[0]);
-					int tSetIndex = findIndex(array[0]);
+					Dalvelix.Tracer.debug("TestSetCollection: parsing test set " + fields[0]);
+					int tSetIndex = findIndex(fields[0]);
 					if(tSetIndex != -1)
 					{
 						// Sets are moved into file order one by one. For example, if a file lists
@@ -248,28 +248,28 @@ namespace UnitTestMonitor
 							swap(tSetIndex, currIndex);
 						}
 
-						TestSet tSet = findTestSet(array[0]);
+						TestSet tSet = findTestSet(fields[0]);
 						if(tSet != null)
 						{
 					        // The field after the first comma starts with the y/n flag and a
 					        // space, so the description is taken from index 2 on.
-					        tSet.isActive = (array[1][0] == 'y');
-							tSet.description = array[1].Substring(2);
+					        tSet.isActive = (fields[1][0] == 'y');
+							tSet.description = fields[1].Substring(2);
 
 							// set tests config
-							values = props[1].Split(recordDelimiter);
-							if(values.Length > 0)
+							records = props[1].Split(recordDelimiter);
+							if(records.Length > 0)
 							{
-								foreach(string s in values)
+								foreach(string record in records)
 								{
-									Dalvelix.Tracer.debug("TestSetCollection: parsing record " + s);
-									array = s.Split(fieldDelimiter);
+									Dalvelix.Tracer.debug("TestSetCollection: parsing record " + record);
+									fields = record.Split(fieldDelimiter);
 									// Splitting a line with no tests yields one empty record, and
 									// it is skipped here.
-									if(array[0].Length > 0)
+									if(fields[0].Length > 0)
 									{
-										Test test = tSet.findTest(array[0]);
-										if(test != null) test.isActive = (array[1] == "y");
+										Test test = tSet.findTest(fields[0]);
+										if(test != null) test.isActive = (fields[1] == "y");
 									}
 								}
 							}
@@ -374,7 +374,7 @@ namespace UnitTestMonitor
                 using (System.IO.StreamWriter writer = new System.IO.StreamWriter(m_fileName))
                 {
 					String buffer;
-					bool firstTime;
+					bool needSeparator;
                     foreach(TestSet tSet in m_testSets)
                     {
                         buffer = tSet.name;
@@ -382,27 +382,23 @@ namespace UnitTestMonitor
 						buffer += " ";
                         buffer += tSet.description;
 						buffer += ":";
-                        // Despite its name, firstTime is true after the first test has been
-                        // written, so ';' goes only between records.
-                        firstTime = false;
+                        needSeparator = false;
                         foreach(Test test in tSet)
                         {
-                            if(firstTime) buffer += ";";
+                            if(needSeparator) buffer += ";";
 							buffer += test.name + ",";
                             buffer += ( (test.isActive)? "y":"n" );
-                            firstTime = true;
+                            needSeparator = true;
                         }
                         writer.WriteLine(buffer);
                     }
                 }
             }
-            catch(System.IO.FileNotFoundException fnfEx)
+            catch(System.IO.FileNotFoundException)
             {
-                System.String exMessage = fnfEx.Message;
             }
-            catch(Exception ex)
+            catch(Exception)
             {
-                System.String sex = ex.Message;
             }
         }
 

@@ -106,7 +106,7 @@ namespace UnitTestMonitor
 			
 			// Storage defaults to the solution's Globals and switches to a side file only when the
 			// registry says to keep settings in files.
-			object realStorage = (object)toLoad.Globals;
+			object realStorage = toLoad.Globals;
 			if (this.storeInFiles)
 			{
 				// With unsaved changes the side file may not match the solution, so the Globals
@@ -116,7 +116,7 @@ namespace UnitTestMonitor
 					// Should be loaded only after reload
 					string name = Path.GetFileNameWithoutExtension(toLoad.FullName)+".utm";
 					string dir = Path.GetDirectoryName(toLoad.FullName);
-					realStorage = (object)Path.Combine(dir,name);
+					realStorage = Path.Combine(dir,name);
 				}
 				else
 				{
@@ -195,11 +195,11 @@ namespace UnitTestMonitor
 				current = m_env.localMachineAddinKey;
 			if (current!=null)
 			{
-				RegistryKey cppFormMachine = current.OpenSubKey(CPP_SETTINGS);
-				if (cppFormMachine!=null)
+				RegistryKey cppKey = current.OpenSubKey(CPP_SETTINGS);
+				if (cppKey!=null)
 				{
-					object value = cppFormMachine.GetValue(name);
-					cppFormMachine.Close();
+					object value = cppKey.GetValue(name);
+					cppKey.Close();
 					if (value!=null)
 					{
 						// Only a value whose text is exactly "1" counts as true; a missing key or
