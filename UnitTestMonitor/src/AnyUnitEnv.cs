@@ -141,7 +141,7 @@ namespace UnitTestMonitor
 	/// <summary>
 	/// NUnit exec and result processing
 	/// </summary>
-	[execute("NUnit 2.2.0", "--ALL PROJECT KIND--")]
+	[execute("NUnit 2.2.0", VsProjectHelper.ALL_PROJECT_KIND)]
 	public class NUnitExec: IExec
 	{
 		private _DTE	m_appObject = null;
@@ -274,7 +274,7 @@ namespace UnitTestMonitor
 			{
 				Tracer.error("Can not run nunit-console.exe");
 				Tracer.error(ex.Message);
-				Tracer.error(ex.StackTrace.ToString());
+				Tracer.error(ex.StackTrace);
 				testResults.root.status = false;
 			}
 			finally
@@ -320,13 +320,13 @@ namespace UnitTestMonitor
 								{
 									if (m.NodeType == System.Xml.XmlNodeType.Element)
 									{
-										System.Xml.XmlElement e1 = m as System.Xml.XmlElement;
-										if (e1.Name == RESULTS_TAG)
+										System.Xml.XmlElement child = m as System.Xml.XmlElement;
+										if (child.Name == RESULTS_TAG)
 										{
 											// The top-level suites are attached directly to
 											// results.root. The pane helpers then treat each child
 											// of the root as a separate top-level entry.
-											parseResultsTag(e1, results.root);
+											parseResultsTag(child, results.root);
 										}
 									}
 								}
@@ -353,14 +353,14 @@ namespace UnitTestMonitor
 			{
 				if (n.NodeType == System.Xml.XmlNodeType.Element)
 				{
-					System.Xml.XmlElement e1 = n as System.Xml.XmlElement;
-					if (e1.Name == TEST_SUITE_TAG)
+					System.Xml.XmlElement child = n as System.Xml.XmlElement;
+					if (child.Name == TEST_SUITE_TAG)
 					{
-						parseTestSuiteTag(e1, parent);
+						parseTestSuiteTag(child, parent);
 					}
-					if (e1.Name == TEST_CASE_TAG)
+					if (child.Name == TEST_CASE_TAG)
 					{
-						parseTestCaseTag(e1, parent);
+						parseTestCaseTag(child, parent);
 					}
 				}
 			}
@@ -385,10 +385,10 @@ namespace UnitTestMonitor
 			{
 				if (n.NodeType == System.Xml.XmlNodeType.Element)
 				{
-					System.Xml.XmlElement e1 = n as System.Xml.XmlElement;
-					if (e1.Name == RESULTS_TAG)
+					System.Xml.XmlElement child = n as System.Xml.XmlElement;
+					if (child.Name == RESULTS_TAG)
 					{
-						parseResultsTag(e1, node);
+						parseResultsTag(child, node);
 					}
 				}
 			}
@@ -416,10 +416,10 @@ namespace UnitTestMonitor
 			{
 				if (n.NodeType == System.Xml.XmlNodeType.Element)
 				{
-					System.Xml.XmlElement e1 = n as System.Xml.XmlElement;
-					if (e1.Name == FAILURE_TAG)
+					System.Xml.XmlElement child = n as System.Xml.XmlElement;
+					if (child.Name == FAILURE_TAG)
 					{
-						parseFailureTag(e1, node);
+						parseFailureTag(child, node);
 					}
 				}
 			}
@@ -433,14 +433,14 @@ namespace UnitTestMonitor
 			{
 				if (n.NodeType == System.Xml.XmlNodeType.Element)
 				{
-					System.Xml.XmlElement e1 = n as System.Xml.XmlElement;
-					if (e1.Name == MESSAGE_TAG)
+					System.Xml.XmlElement child = n as System.Xml.XmlElement;
+					if (child.Name == MESSAGE_TAG)
 					{
-                        message = e1.InnerText;
+                        message = child.InnerText;
                     }
-					if (e1.Name == STACK_TRACE_TAG)
+					if (child.Name == STACK_TRACE_TAG)
 					{
-						stackTrace = e1.InnerText;
+						stackTrace = child.InnerText;
 					}
 				}
 			}
@@ -493,8 +493,7 @@ namespace UnitTestMonitor
 					System.Xml.XmlElement el = nl[0] as System.Xml.XmlElement;
 					if (el != null)
 					{
-						string value = el.GetAttribute("value");
-						m_nunit_console_path = value;
+						m_nunit_console_path = el.GetAttribute("value");
 					}
 				}
 			}
@@ -549,9 +548,9 @@ namespace UnitTestMonitor
                 // are skipped entirely when no solution is open.
                 string solnDir = Path.GetDirectoryName(m_env.appObject.Solution.FullName);
 
-                foreach (string str in m_holder.manager.solutionDirs)
+                foreach (string dir in m_holder.manager.solutionDirs)
                 {
-                    newManager.addSolutionDir(str, solnDir);
+                    newManager.addSolutionDir(dir, solnDir);
                 }
             }
 
@@ -560,9 +559,9 @@ namespace UnitTestMonitor
             string[] localDirs = m_conf.localLayouts;
             if (localDirs != null)
             {
-                foreach (string str in localDirs)
+                foreach (string dir in localDirs)
                 {
-                    newManager.addLocalDir(str);
+                    newManager.addLocalDir(dir);
                 }
             }
 

@@ -9,7 +9,7 @@ namespace UnitTestMonitor
     /// <summary>
     /// Running 1.10.2 version of CppUnit
     /// </summary>
-	[execute("CppUnit.1.10.2", "{8BC9CEB8-8B4A-11D0-8D11-00A0C91BC942}")]
+	[execute("CppUnit.1.10.2", VsProjectHelper.CPP_PROJECT_KIND)]
     public class CppUnit1_10_2Exec : IExec
     {
         /// <summary>
@@ -148,7 +148,7 @@ namespace UnitTestMonitor
             {
                 Tracer.error("Can not run cppunit-based test.");
                 Tracer.error(e.Message);
-                Tracer.error(e.StackTrace.ToString());
+                Tracer.error(e.StackTrace);
 
                 results.root.status = false;
             }

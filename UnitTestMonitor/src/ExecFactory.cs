@@ -34,9 +34,9 @@ namespace UnitTestMonitor {
 
 	    public ExecFactory() {
 		    // Only types in this assembly are scanned; runners elsewhere are never registered.
-		    Assembly is_contained_in = Assembly.GetExecutingAssembly();
+		    Assembly assembly = Assembly.GetExecutingAssembly();
 		    
-		    Type[] types = is_contained_in.GetTypes();
+		    Type[] types = assembly.GetTypes();
 		    foreach (Type each_type in types) {
 			    object[] attributes = each_type.GetCustomAttributes(false);
 			    foreach(object attrib in attributes) {
@@ -64,11 +64,10 @@ namespace UnitTestMonitor {
 					    typeof(EnvDTE.OutputWindowPane),
 					    typeof(string) } );
 			    if (exec_ctor != null) {
-				    IExec new_exec = exec_ctor.Invoke(new object[] { 
+				    return exec_ctor.Invoke(new object[] { 
 							    appObject,
 							    pane,
 							    config } ) as IExec;
-				    return new_exec;
 			    }
 		    }
 
@@ -84,9 +83,9 @@ namespace UnitTestMonitor {
 			    foreach(object attrib in attributes) {
 				    if (attrib is execute) {
 					    execute conf_attrib = attrib as execute;
-					    // "--ALL PROJECT KIND--" matches every project kind, so "generic" appears
+					    // ALL_PROJECT_KIND matches every project kind, so "generic" appears
 					    // in every list.
-					    if (conf_attrib.kind == prjKind || conf_attrib.kind == "--ALL PROJECT KIND--") {
+					    if (conf_attrib.kind == prjKind || conf_attrib.kind == VsProjectHelper.ALL_PROJECT_KIND) {
 						    res.Add(conf_attrib.name);
 					    }
 				    }
@@ -100,7 +99,7 @@ namespace UnitTestMonitor {
     /// <summary>
     /// Fallback runner: runs the project's configured command and treats exit code 0 as success.
     /// </summary>
-    [execute("generic", "--ALL PROJECT KIND--")]
+    [execute("generic", VsProjectHelper.ALL_PROJECT_KIND)]
     public class GenericExec : IExec {
 	    private EnvDTE._DTE m_appObject;
 	    private EnvDTE.OutputWindowPane m_pane;
