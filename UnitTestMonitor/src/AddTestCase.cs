@@ -214,10 +214,10 @@ namespace UnitTestMonitor
 
         public string generateTestCaseName(EnvDTE.TextSelection selection)
         {
-            string sel = m_conf.solutionConfiguration.unitTestSection.testcasePrefix;
+            string testCaseName = m_conf.solutionConfiguration.unitTestSection.testcasePrefix;
 
-            EnvDTE.EditPoint tp = (EnvDTE.EditPoint)selection.TopPoint.CreateEditPoint();
-            EnvDTE.EditPoint bp = (EnvDTE.EditPoint)selection.BottomPoint.CreateEditPoint();
+            EnvDTE.EditPoint tp = selection.TopPoint.CreateEditPoint();
+            EnvDTE.EditPoint bp = selection.BottomPoint.CreateEditPoint();
 
             // Only traces a non-empty selection; the name always comes from the code element at
             // the top point, not from the selected text.
@@ -232,9 +232,9 @@ namespace UnitTestMonitor
             try
             {
                 EnvDTE.Document doc = m_env.appObject.ActiveDocument;
-                EnvDTE.ProjectItem prj = doc.ProjectItem;
+                EnvDTE.ProjectItem projectItem = doc.ProjectItem;
                 
-                currentModel = prj.FileCodeModel;
+                currentModel = projectItem.FileCodeModel;
             }
             catch (Exception e)
             {
@@ -269,7 +269,7 @@ namespace UnitTestMonitor
                             {
                                 // Appends to the prefix, so with no matching element the result is
                                 // just testcasePrefix.
-                                sel += currentCodeElement.FullName;
+                                testCaseName += currentCodeElement.FullName;
                                 break;
                             }
                         }
@@ -289,15 +289,15 @@ namespace UnitTestMonitor
 
             // A C++ destructor yields a FullName containing "::~"; everything from there on is cut
             // off, and this early return also skips name normalization.
-            int dtorIndex = sel.IndexOf("::~");
+            int dtorIndex = testCaseName.IndexOf("::~");
             if (dtorIndex != -1)
             {
-                return sel.Substring(0,dtorIndex);
+                return testCaseName.Substring(0,dtorIndex);
             }
 
-            m_conf.normalizeTestCaseName(ref sel);
+            m_conf.normalizeTestCaseName(ref testCaseName);
 
-            return sel;
+            return testCaseName;
         }
 
 	}

@@ -11,7 +11,7 @@ namespace UnitTestMonitor
 {
 	public class AddTestSuiteCommand : UTMCommand
 	{
-		private LayoutManagerHolder m_layout_manager;
+		private LayoutManagerHolder m_layout_manager_holder;
 
 		public override String name
 		{ 
@@ -43,10 +43,10 @@ namespace UnitTestMonitor
 		/// data members inside this class.
 		/// </summary>
 		/// <param name="conf">UTMConfiguration interface, which allows to change/save settings.</param>
-		public AddTestSuiteCommand(LayoutManagerHolder manager, UTMConfiguration conf, ILicense lc, ToolBar bar)
+		public AddTestSuiteCommand(LayoutManagerHolder holder, UTMConfiguration conf, ILicense lc, ToolBar bar)
 		: base(conf, lc, bar)
 		{
-			m_layout_manager = manager;
+			m_layout_manager_holder = holder;
 			addToCommandBar(m_env.solutionExplorerProjectName, m_env.addInMenuName);
 			toolBar.addCommand(m_env.addInName + "." + name, name, longDescription, iconId);
 		}
@@ -103,7 +103,7 @@ namespace UnitTestMonitor
 				}
 			}
 
-			AddTestSuiteDialog dlg = new AddTestSuiteDialog(m_conf, project_names, m_layout_manager.manager.layouts);
+			AddTestSuiteDialog dlg = new AddTestSuiteDialog(m_conf, project_names, m_layout_manager_holder.manager.layouts);
 			// The dialog loop only ends on cancel or after a suite is added; every rejected
 			// attempt reopens the same dialog so the user can correct the input.
 			while (DialogResult.OK == dlg.ShowDialog() )
@@ -122,7 +122,7 @@ namespace UnitTestMonitor
 					continue;
 				}
 
-				Layout layout = m_layout_manager.manager[layout_name];
+				Layout layout = m_layout_manager_holder.manager[layout_name];
 				if ( layout == null)
 				{
 					VsUIHelper.warning("Failed to add test suite. Can not find layout \"" + layout_name + "\". The layout may have been renamed or delated.");

@@ -428,8 +428,7 @@ namespace UnitTestMonitor {
 			// references.
 			if (e.SubItem == 1) {
 				m_in_control = true;
-				Control control = this.edit_control;
-				this.testcaseList.StartEditing(control, e.Item, e.SubItem);
+				this.testcaseList.StartEditing(this.edit_control, e.Item, e.SubItem);
 				m_in_edit = true;
 			}
 		}

@@ -76,8 +76,7 @@ namespace UnitTestMonitor
         private bool createUnitTestProject()
         {
             string         projectName = m_env.currentProject.Name;
-            string         project = m_env.currentProject.FullName;
-            string projectDir = Path.GetDirectoryName(project);
+            string projectDir = Path.GetDirectoryName(m_env.currentProject.FullName);
             Project        selectedProject = VsSolutionHelper.getProjectByName(m_env.currentSolution, projectName);
             OutputWindowPane pane = VsUIHelper.windowPane(m_env.appObject, m_env.addInName);
             if (selectedProject == null) {
@@ -140,7 +139,7 @@ namespace UnitTestMonitor
                     // These two project kinds cannot be created into a directory that already
                     // exists, so the user must pick another directory before the overwrite check
                     // is reached.
-                    if ((selectedProject.Kind == "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}" || selectedProject.Kind == "{F184B08F-C81C-45F6-A57F-5ABD9991F28F}")
+                    if ((selectedProject.Kind == PrjKind.prjKindCSharpProject || selectedProject.Kind == PrjKind.prjKindVBProject)
                      && Directory.Exists(projectInfo.projectDir))
                     {
                         VsUIHelper.warning("Cannot create C# or VB.NET test project in the existing directory. \n" + projectInfo.projectDir + "\n.Please change output directory.");

@@ -136,13 +136,13 @@ namespace UnitTestMonitor
 		public Section projectSection(string pKind)
 		{
 			//C# project
-			if (pKind == "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}")
+			if (pKind == VSLangProj.PrjKind.prjKindCSharpProject)
 				return new CSharpProjectSection(m_conf.main.group("csproject"));
 			//C++ project
-			if (pKind == "{8BC9CEB8-8B4A-11D0-8D11-00A0C91BC942}")
+			if (pKind == VsProjectHelper.CPP_PROJECT_KIND)
 				return new CppProjectSection(m_conf.main.group("project"));
 			//VB project
-			if (pKind == "{F184B08F-C81C-45F6-A57F-5ABD9991F28F}")
+			if (pKind == VSLangProj.PrjKind.prjKindVBProject)
 				return new VBProjectSection(m_conf.main.group("vbproject"));
 			return null;
 		}

@@ -7,7 +7,7 @@ namespace UnitTestMonitor {
     /// solution configuration.
     /// </summary>
     public class LayoutConfiguration : UTMCommand {
-	    private LayoutManagerHolder m_layout_manager;
+	    private LayoutManagerHolder m_layout_manager_holder;
 
 	    public override string name { get { return "LayoutConfiguration"; } }
 	    public override string shortDescription { get { return "Layout Configuration"; } }
@@ -16,7 +16,7 @@ namespace UnitTestMonitor {
 	    public override bool msOfficeIcon { get { return false; } }
 
 	    public LayoutConfiguration(
-		    LayoutManagerHolder manager,
+		    LayoutManagerHolder holder,
 		    UTMConfiguration conf, 
 		    Dalvelix.ILicense lc, 
 		    ToolBar bar) 
@@ -28,7 +28,7 @@ namespace UnitTestMonitor {
             // be set to run if command is not visible.
 		    addToCommandBar(m_env.solutionExplorerSolutionName, m_env.addInMenuName);
 
-		    m_layout_manager = manager;
+		    m_layout_manager_holder = holder;
 		    toolBar.addCommand(m_env.addInName + "." + name, name, longDescription, iconId);
 	    }
 
@@ -51,7 +51,7 @@ namespace UnitTestMonitor {
             Dalvelix.Tracer.detail("LayoutConfiguration has been called.");
 		    LayoutConfigurationForm form_instance = 
 			    new LayoutConfigurationForm(
-				    m_layout_manager.manager, 
+				    m_layout_manager_holder.manager, 
 				    m_conf, 
 				    Path.GetDirectoryName(m_env.appObject.Solution.FullName));
 
@@ -64,10 +64,10 @@ namespace UnitTestMonitor {
 		    if (form_instance.ShowDialog() == System.Windows.Forms.DialogResult.OK) {
                 // The holder gets the dialog's manager first, so the saved layout directories come
                 // from the manager just chosen.
-                m_layout_manager.manager = form_instance.manager;
+                m_layout_manager_holder.manager = form_instance.manager;
 			    m_conf.solutionConfiguration.layoutSection.activeLayout = form_instance.activeLayout;
 			    m_conf.solutionConfiguration.layoutSection.layoutDirs = 
-				    m_layout_manager.manager.solutionDirs;
+				    m_layout_manager_holder.manager.solutionDirs;
 
 			    m_conf.solutionConfiguration.save();
             }
