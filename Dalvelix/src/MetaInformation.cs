@@ -30,10 +30,10 @@ namespace Dalvelix
         /// The default is stored as the text "Yes" or "No", the same spelling traverse accepts as
         /// true.
         /// </summary>
-        public VariableInfo(string varName, bool f, string descr)
+        public VariableInfo(string varName, bool defValue, string descr)
         {
             m_var_name = varName;
-            m_var_default = f == true? "Yes" : "No";
+            m_var_default = defValue == true? "Yes" : "No";
             m_description = descr;
             m_is_bool = true;
         }
@@ -149,11 +149,11 @@ namespace Dalvelix
 
         public MetaInformation(XmlDocument doc)
         {
-            XmlElement rootStmt = doc.DocumentElement;
+            XmlElement rootElement = doc.DocumentElement;
 
             VariablePath varPath = new VariablePath();
             // The root element's own name becomes the first path segment.
-            traverse(rootStmt, varPath);
+            traverse(rootElement, varPath);
         }
 
         public VariableInfo varInfo(VariablePath varPath)

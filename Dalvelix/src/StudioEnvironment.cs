@@ -114,29 +114,29 @@ public class StudioEnvironment
 		/// </summary>
 		public static string getVisualStudioInstallPath(EnvDTE._DTE appObject)
 		{
-            Microsoft.Win32.RegistryKey openkey = 
+            Microsoft.Win32.RegistryKey currentUserKey = 
             Microsoft.Win32.Registry.CurrentUser.OpenSubKey(appObject.RegistryRoot);
-			if (openkey != null)
+			if (currentUserKey != null)
 			{
 				//Try the current user first 
-				String temporaryStr = openkey.GetValue(STUDIO_INSTALL_DIR_KEY_NAME) as String;
-				openkey.Close();
-				if (temporaryStr != null)
+				String installDir = currentUserKey.GetValue(STUDIO_INSTALL_DIR_KEY_NAME) as String;
+				currentUserKey.Close();
+				if (installDir != null)
 				{
-					Tracer.detail("StudioEnvironment.getVisualStudioInstallPath(): " + temporaryStr);
-					return temporaryStr;
+					Tracer.detail("StudioEnvironment.getVisualStudioInstallPath(): " + installDir);
+					return installDir;
 				}
 			}
-            Microsoft.Win32.RegistryKey openkey2 = 
+            Microsoft.Win32.RegistryKey localMachineKey = 
             Microsoft.Win32.Registry.LocalMachine.OpenSubKey(appObject.RegistryRoot);
-			if (openkey2 != null)
+			if (localMachineKey != null)
 			{
 					//Either admin install or per-user install if their 
 					//current user settings aren't to their liking...
-					String temporaryStr = openkey2.GetValue(STUDIO_INSTALL_DIR_KEY_NAME) as String;
-					openkey2.Close();
-					Tracer.detail("StudioEnvironment.getVisualStudioInstallPath(): " + temporaryStr);
-					return temporaryStr;
+					String installDir = localMachineKey.GetValue(STUDIO_INSTALL_DIR_KEY_NAME) as String;
+					localMachineKey.Close();
+					Tracer.detail("StudioEnvironment.getVisualStudioInstallPath(): " + installDir);
+					return installDir;
 			}
 			Tracer.error("StudioEnvironment.getVisualStudioInstallPath(): returning NULL!");
 			return null;
@@ -409,14 +409,12 @@ public class StudioEnvironment
     if (obj == null)
         return null;
 
-    EnvDTE.CodeElement element = obj as EnvDTE.CodeElement;
-
-    return element;
+    return obj as EnvDTE.CodeElement;
   }
 
 	public bool inObjectBrowserWindow
 	{
-	get { return inWindow("{269A02DC-6AF8-11D3-BDC4-00C04F688E50}"); }
+	get { return inWindow(EnvDTE.Constants.vsWindowKindObjectBrowser); }
 	}
 	
 	/**
@@ -478,7 +476,7 @@ public class StudioEnvironment
     {
 				//Do necessary resets.
 				m_selection = null;
-				EnvDTE.Project temporary = null;
+				EnvDTE.Project foundProject = null;
 				m_projectItem = null; //always obtained from independent model below
 				m_fileCodeModel = null;//always obtained from below...
 				m_codeElement = null;//always obtained from below...
@@ -496,7 +494,7 @@ public class StudioEnvironment
                                         if (m_projectItem != null)
                                         {
 						//Get Project
-                                                    temporary = m_document.ProjectItem.ContainingProject;
+                                                    foundProject = m_document.ProjectItem.ContainingProject;
 						    m_selection = 
 						    m_env.ActiveWindow.Selection as EnvDTE.TextSelection;
 							// The code element is the function at the caret; the IDE throws when there is none.
@@ -521,13 +519,13 @@ public class StudioEnvironment
 					m_selectedItem = items.Item(1);
 					if (m_selectedItem != null)
 						{
-							temporary = 
+							foundProject = 
 							m_selectedItem.Project;
 							// Falls back to the item's containing project. If ProjectItem is null
 							// the access throws, and the catch clears the current project.
-							if (temporary == null)
+							if (foundProject == null)
 							try {
-							temporary = 
+							foundProject = 
 							m_selectedItem.ProjectItem.ContainingProject;
 							}
 							catch (Exception)
@@ -538,15 +536,15 @@ public class StudioEnvironment
 				}
 				}
 				// A found project replaces the cached one; otherwise the previous project is kept.
-				if (temporary != null)
-					m_project = temporary;
+				if (foundProject != null)
+					m_project = foundProject;
 	}
 	
 	public bool inClassViewWindow
     {
         get
         {
-            return inWindow("{C9C0AE26-AA77-11D2-B3F0-0000F87570EE}");
+            return inWindow(EnvDTE.Constants.vsWindowKindClassView);
         }
     }
 		
@@ -554,7 +552,7 @@ public class StudioEnvironment
     {
 			get
 			{
-            return inWindow("{3AE79031-E1BC-11D0-8F78-00A0C9110057}");
+            return inWindow(EnvDTE.Constants.vsWindowKindSolutionExplorer);
 			}
 		}
 	

@@ -47,15 +47,13 @@ namespace Dalvelix
 		public override string ToString()
 		{
 			StringBuilder sb = new StringBuilder();
-			// Despite its name, the flag becomes true after the first component; a dot goes before
-			// every later component.
-			bool first = false;
+			bool afterFirst = false;
             foreach (string n in m_path)
 			{
-				if (first)
+				if (afterFirst)
 					sb.Append('.');
 				else
-					first = true;
+					afterFirst = true;
 
 				sb.Append(n);
 			}

@@ -52,11 +52,11 @@ namespace Dalvelix
 			catch( Exception ) {}
 
 			// создать комманду
-			object[] x = new object[0];
+			object[] contextUIGUIDs = new object[0];
 			// The command is registered as enabled and supported from the start, before
 			// queryStatus is first asked.
 			m_command = cmds.AddNamedCommand( m_env.addIn, name, shortDescription, longDescription, 
-				msOfficeIcon, iconId, ref x, 
+				msOfficeIcon, iconId, ref contextUIGUIDs, 
 				(int)vsCommandStatus.vsCommandStatusEnabled + (int)vsCommandStatus.vsCommandStatusSupported );			
 		}
 
@@ -96,7 +96,7 @@ namespace Dalvelix
 		public void addToCommandBar( string cmdBarName, string controlName )
 		{
 			// получить строку меню
-			Microsoft.VisualStudio.CommandBars.CommandBar menuBar = (Microsoft.VisualStudio.CommandBars.CommandBar)
+			Microsoft.VisualStudio.CommandBars.CommandBar menuBar =
 				((Microsoft.VisualStudio.CommandBars._CommandBars) m_env.appObject.CommandBars) [ cmdBarName ];
 			
 			if( menuBar == null ) 

@@ -78,12 +78,12 @@ namespace Dalvelix
 				m_prj = p;
 			}
 
-			public Context(Solution s, Project p, String n)
+			public Context(Solution s, Project p, String configName)
 				: this (s, p)
 			{
 				// Stored lower-cased so the case-insensitive search in findConfiguration matches;
 				// a null name throws here.
-				m_conf_name = n.ToLower();
+				m_conf_name = configName.ToLower();
 			}
 
 			public Context(Solution s, Project p, SortedList customVars)

@@ -274,8 +274,7 @@ namespace Dalvelix
 			if (prj == null || prj.Object == null)
 				return null;
 				
-			VCP.VCProject p = prj.Object as VCP.VCProject;
-			return p;
+			return prj.Object as VCP.VCProject;
 		}
 		
 		public static VSProject toCSharpProject(Project prj)
@@ -392,10 +391,10 @@ namespace Dalvelix
 			try
 			{
 				String lang = item.FileCodeModel.Language;
-				if (lang == "{B5E9BD36-6D3E-4B5D-925E-8A43B79820B4}" ||
-					lang == "{B5E9BD32-6D3E-4B5D-925E-8A43B79820B4}" ||
-					lang == "{B5E9BD34-6D3E-4B5D-925E-8A43B79820B4}" ||
-					lang == "{B5E9BD33-6D3E-4B5D-925E-8A43B79820B4}")
+				if (lang == CodeModelLanguageConstants.vsCMLanguageMC ||
+					lang == CodeModelLanguageConstants.vsCMLanguageVC ||
+					lang == CodeModelLanguageConstants.vsCMLanguageCSharp ||
+					lang == CodeModelLanguageConstants.vsCMLanguageVB)
 					valid = true;
 			}
 			catch
@@ -410,9 +409,8 @@ namespace Dalvelix
 			{
 				if (item != null && item.Object != null)
 				{
-					// The all-F view GUID is passed to get_IsOpen to test for any view of the
-					// document being open.
-					if (item.get_IsOpen("{FFFFFFFF-FFFF-FFFF-FFFF-FFFFFFFFFFFF}") == true &&
+					// Any view of the document being open counts.
+					if (item.get_IsOpen(EnvDTE.Constants.vsViewKindAny) == true &&
 					    item.Document != null &&
 					    !item.Document.Saved)
 						item.Save(item.get_FileNames(1));

@@ -104,9 +104,7 @@ namespace Dalvelix
         public static EnvDTE.TaskList taskList(EnvDTE._DTE appObject)
         {
             Window win = appObject.Windows.Item(EnvDTE.Constants.vsWindowKindTaskList);
-            TaskList tl = (TaskList)win.Object;
-
-            return tl;
+            return (TaskList)win.Object;
         }
     }
 }
