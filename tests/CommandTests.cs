@@ -9,7 +9,7 @@ using UnitTestMonitor;
 using Xunit;
 
 /// <summary>
-/// The add-in's commands of issue 7, each run through Connect.Exec as the IDE runs it.
+/// The add-in's commands, each run through Connect.Exec as the IDE runs it.
 /// </summary>
 public class CommandTests
 {

@@ -5,8 +5,8 @@ using UnitTestMonitor;
 using Xunit;
 
 /// <summary>
-/// The add-in's handlers of solution and task list events and its two dialogs of issue 6 (Add Test
-/// Set, About).
+/// The add-in's handlers of solution and task list events and its two dialogs (Add Test Set,
+/// About).
 /// </summary>
 public class HandlerTests
 {
